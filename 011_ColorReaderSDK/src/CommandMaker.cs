@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using System.Linq;
+using static ColorReaderSDK.LinqExtensions;
+
+namespace ColorReaderSDK
+{
+    class CommandMaker : ICommandMaker
+    {
+        IDeviceCommand _msg;
+
+        public CommandMaker(IDeviceCommand msg)
+        {
+            _msg = msg;
+        }
+
+        public byte[] Command()
+        {
+            return new List<byte>()
+                .Append(Constants.STX)
+                .AppendAll(new List<List<byte>>(_msg.Data.Select(x => new List<byte>() { (byte)(((x & 0xF0) >> 4) + 0x30), (byte)((x & 0xF) + 0x30) })).Aggregate((a, b) => a.AppendAll(b)))
+                .AppendAll(new List<byte>() { (byte)(((_msg.Checksum & 0xF0) >> 4) + 0x30), (byte)((_msg.Checksum & 0xF) + 0x30) })
+                .Append(Constants.ETX)
+                .ToArray();
+        }
+    }
+}

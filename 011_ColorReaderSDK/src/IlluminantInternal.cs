@@ -1,0 +1,39 @@
+using System;
+
+namespace ColorReaderSDK
+{
+    internal class IlluminantInternal
+    {
+        internal eIlluminantObserverInternal IlluminantObserver { get; set; }
+        
+        internal UInt16 StartingWaveLength { get; set; }
+
+        internal byte StepOfWaveLength { get; set; }
+
+        internal UInt16 NumberOfPoints { get; set; }
+
+        internal float[] XValues { get; set; }
+
+        internal float[] YValues { get; set; }
+
+        internal float[] ZValues { get; set; }
+
+        internal float X0 { get; set; }
+
+        internal float Y0 { get; set; }
+
+        internal float Z0 { get; set; }
+
+        internal float x0 { get; set; }
+
+        internal float y0 { get; set; }
+
+        internal XYZxy TvSum
+        {
+            get
+            {
+                return new XYZxy() { Y = Y0, Z = Z0, X = X0, x = x0, y = y0 };
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ColorReaderSDK
+{
+    internal static class ReadMeasurementButtonPressedResponse
+    {
+        public static IDeviceResponse Create()
+        {
+            return new ReadMeasurementButtonPressed();
+        }
+    }
+}

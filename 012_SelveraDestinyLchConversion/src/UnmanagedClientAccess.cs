@@ -1,0 +1,6 @@
+namespace Selvera.Destiny.LchConversion
+{
+    internal class UnmanagedClientAccess
+    {
+    }
+}
