@@ -12,12 +12,6 @@ using System.ComponentModel;
 
 namespace JALRERIX.Common.Data
 {
-    //-------------------------------
-    public interface IBM_BaseDataList // base interface for interface specific class data lists
-    {
-      bool FillList(DataTable dataTable, Type columnAttributeType);
-    }
-
     //--------------------------------CLASS--------------------------
     public abstract class BM_BaseDataList<T> : BindingList<T>, IBM_BaseDataList where T : BM_BaseDataItem, new() // initial list builder
     {

@@ -12,7 +12,7 @@ namespace JALRERIX.Common.Data
 	/// Generic comparer class for use when implementing custom sorting on lists.
 	/// </summary>
 	/// <typeparam name="T">Any type you wish.</typeparam>
-	public sealed class BM_GenericComparer<T>: System.Collections.Generic.IComparer<T>
+	public sealed class BM_GenericComparer<T>: global::System.Collections.Generic.IComparer<T>
 {
 	#region Private Members
 

@@ -1,0 +1,7 @@
+namespace JALRERIX.COLORx.Color
+{
+	public partial class BM_ColorTarget
+	{
+		private BM_ColorFormulaList _formulaList;
+	}
+}
