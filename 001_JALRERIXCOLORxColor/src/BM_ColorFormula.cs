@@ -15,6 +15,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting ProductCode values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Product_Code")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Product_Code")]
 		public string ProductCode { get; set; }
 		/// <value>
 		///   <para>
@@ -24,6 +26,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting Base values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Base")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Base")]
 		public string Base { get; set; }
 		/// <value>
 		///   <para>
@@ -33,6 +37,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting Size values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Size")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Size")]
 		public string Size { get; set; }
 		/// <value>
 		///   <para>
@@ -42,6 +48,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting RevisionText values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Revision_Text")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Revision_Text")]
 		public string RevisionText { get; set; }
 		/// <value>
 		///   <para>
@@ -51,6 +59,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting Formulated values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Formulated")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Formulated")]
 		public bool Formulated { get; set; }
 		/// <value>
 		///   <para>
@@ -60,6 +70,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting Indicators values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Indicators")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Indicators")]
 		public string Indicators { get; set; }
 		/// <value>
 		///   <para>
@@ -69,6 +81,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting DeltaE values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("DeltaE")]
+		[BM_ColumnAttributes_SQL_ColorTrans("DeltaE")]
 		public decimal DeltaE { get; set; }
 		/// <value>
 		///   <para>
@@ -78,6 +92,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting M1 values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("M1")]
+		[BM_ColumnAttributes_SQL_ColorTrans("M1")]
 		public decimal M1 { get; set; }
 		/// <value>
 		///   <para>
@@ -87,6 +103,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting M2 values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("M2")]
+		[BM_ColumnAttributes_SQL_ColorTrans("M2")]
 		public decimal M2 { get; set; }
 		/// <value>
 		///   <para>
@@ -96,6 +114,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting ContrastRatio values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Contrast_Ratio")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Contrast_Ratio")]
 		public decimal ContrastRatio { get; set; }
 		/// <value>
 		///   <para>

@@ -15,6 +15,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting CompanyCode values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Company_Code")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Company_Code")]
 		public string CompanyCode { get; set; }
 		/// <value>
 		///   <para>
@@ -24,6 +26,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting ColorNumber values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Color_Number")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Color_Number")]
 		public string ColorNumber { get; set; }
 		/// <value>
 		///   <para>
@@ -33,6 +37,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting ColorName values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Color_Name")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Color_Name")]
 		public string ColorName { get; set; }
 		/// <summary>
 		/// Gets the formulas that match the target.

@@ -15,6 +15,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting Colorant values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Colorant")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Colorant")]
 		public string Colorant { get; set; }
 		/// <value>
 		///   <para>
@@ -24,6 +26,8 @@ namespace JALRERIX.COLORx.Color
 		/// <summary>
 		/// Property for setting and getting GallonShots values
 		/// </summary>
+		[BM_ColumnAttributes_Access_ColorTrans("Gallon_Shots")]
+		[BM_ColumnAttributes_SQL_ColorTrans("Gallon_Shots")]
 		public decimal GallonShots { get; set; }
 	}
 }
