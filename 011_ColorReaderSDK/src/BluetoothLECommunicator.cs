@@ -231,6 +231,31 @@ namespace ColorReaderSDK
                 ReadDataAvailable(this, new DataAvaialableEventArgs(data));
             }
         }
+        /// <summary>
+        ///  Unhooks the handlers, releases the device, service and characteristics and clears the read buffer.
+        /// </summary>
+        /// <returns>Its argument, so callers can return through it.</returns>
+        private bool Cleanup(bool result)
+        {
+            try
+            {
+                if (_tx != null) _tx.ValueChanged -= TxCharacteristic_ValueChanged;
+                if (_device != null)
+                {
+                    _device.GattServicesChanged -= _device_GattServicesChanged;
+                    _device.Dispose();
+                }
+            }
+            catch (Exception e)
+            {
+                Debugger.PrintWithTimeStamp("Cleanup: " + e.Message);
+            }
+            _tx = _rx = _brsp = null;
+            _service = null;
+            _device = null;
+            ExtractDataFromBuffer();
+            return result;
+        }
         private byte[] ExtractDataFromBuffer()
         {
             byte[] buffer = _readBuffer.ToArray();

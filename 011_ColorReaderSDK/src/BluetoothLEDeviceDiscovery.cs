@@ -52,6 +52,19 @@ namespace ColorReaderSDK
         /// This is evaluated lazily on each enumeration, in the collection's RSSI order. Names are
         /// trimmed, and devices whose trimmed name is empty are left out.
         /// </summary>
+        public BluetoothLEDeviceDiscovery()
+        {
+            string[] requestedProperties = { "System.Devices.Aep.Bluetooth.Le.IsConnectable", "System.Devices.Aep.IsConnected",
+                "System.Devices.Aep.SignalStrength", "System.Devices.Aep.Bluetooth.LastSeenTime" };
+            deviceWatcher = DeviceInformation.CreateWatcher(BTLEDeviceWatcherAQSString, requestedProperties, DeviceInformationKind.AssociationEndpoint);
+            deviceWatcher.Added += DeviceWatcher_Added;
+            deviceWatcher.Updated += DeviceWatcher_Updated;
+            deviceWatcher.Removed += DeviceWatcher_Removed;
+            deviceWatcher.EnumerationCompleted += DeviceWatcher_EnumerationCompleted;
+            deviceWatcher.Stopped += DeviceWatcher_Stopped;
+            BluetoothLEDevices.CollectionChanged += BluetoothLEDevices_CollectionChanged;
+        }
+
         public IEnumerable<DeviceInfo> Devices => BluetoothLEDevices
                 .Select(d => new DeviceInfo(d.DeviceInfo.Name.Trim(), d.DeviceInfo.Id))
                 .Where(d => d.Name.Length > 0);

@@ -49,7 +49,7 @@ namespace ColorReaderSDK
             // The correction applies only to D65_10; other illuminant-observer choices keep the
             // raw values.
             float[] corrLAB = 
-                (illuminantObserver == eIlluminantObserver.D65_10) ? 
+                (illuminantObserver == eIlluminantObserver.D65_10Deg) ? 
                 DANNCorrection.ApplyDANNCorrection(new float[] { raw.L, raw.a, raw.b }, dannCoefficients) : 
                 new float[] { raw.L, raw.a, raw.b };
             // The corrected values enter the L*a*b* path as new LABData, so the XYZ reported is

@@ -409,7 +409,7 @@ namespace ColorReaderSDK
             // preferred. Any other illuminant and observer, or a configuration with neither
             // command (a null configuration included), falls back to spectral data converted on
             // the host.
-            if(_configuration?.LABCommandSupported == true && IlluminantObserver == eIlluminantObserver.eD50_2)
+            if(_configuration?.LABCommandSupported == true && IlluminantObserver == eIlluminantObserver.D50_2Deg)
             {
                 var labResult = await ReadLABInternalAsync();
                 if(!labResult.Item1)
@@ -421,7 +421,7 @@ namespace ColorReaderSDK
 
                 return new Tuple<bool, ColorimetricOutput>(true, retVal);
             }
-            else if(_configuration?.XYZCommandSupported == true && IlluminantObserver == eIlluminantObserver.eD50_2)
+            else if(_configuration?.XYZCommandSupported == true && IlluminantObserver == eIlluminantObserver.D50_2Deg)
             {
                 var xyzResult = await ReadXYZInternalAsync();
                 if(!xyzResult.Item1)
@@ -853,8 +853,8 @@ namespace ColorReaderSDK
 
         private async Task<Tuple<bool, IRawSensorData>> ReadCalibrationWhitetileDataAsync()
         {
-            // WA: 339-984 uses UNIVERSAL_CAL(252) for whitetile data...
-            RawMeasureType cmd = _identification.DeviceType == eDeviceType.Wolverine ? RawMeasureType.UNIVERSAL_CAL : RawMeasureType.WT_CAL;
+            // WA: 339-984 uses FIELD_WT_CAL_READ(252) for whitetile data...
+            RawMeasureType cmd = _identification.DeviceType == eDeviceType.Wolverine ? RawMeasureType.FIELD_WT_CAL_READ : RawMeasureType.FIELD_WT_CAL;
 
             // Identification must already be cached, because the device type chooses the command
             // and is also passed to the response parser. OpenAsync reaches here only after

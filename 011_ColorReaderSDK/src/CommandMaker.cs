@@ -16,10 +16,10 @@ namespace ColorReaderSDK
         public byte[] Command()
         {
             return new List<byte>()
-                .Append(Constants.STX)
+                .Append(CommandConstants.MessageStart)
                 .AppendAll(new List<List<byte>>(_msg.Data.Select(x => new List<byte>() { (byte)(((x & 0xF0) >> 4) + 0x30), (byte)((x & 0xF) + 0x30) })).Aggregate((a, b) => a.AppendAll(b)))
                 .AppendAll(new List<byte>() { (byte)(((_msg.Checksum & 0xF0) >> 4) + 0x30), (byte)((_msg.Checksum & 0xF) + 0x30) })
-                .Append(Constants.ETX)
+                .Append(CommandConstants.MessageEnd)
                 .ToArray();
         }
     }

@@ -24,8 +24,8 @@ namespace ColorReaderSDK
             this._data[0] = this.msgid;
             this._data[1] = this.measure_type;
             // The clock is read here, so the packet carries its creation time, not its send time;
-            // ToCaran must return at least four bytes.
-            Array.Copy(DateTime.Now.ToCaran(), 0, this._data, 2, 4);
+            // ToQuavimex must return at least four bytes.
+            Array.Copy(DateTime.Now.ToQuavimex(), 0, this._data, 2, 4);
             // Sums the six bytes as int. The most it can reach is 6 × 255 = 1530, so the UInt16
             // cast never truncates.
             this._checksum = (UInt16)(this._data.Select(x=>(int)x).Aggregate((x,y)=>x+y));

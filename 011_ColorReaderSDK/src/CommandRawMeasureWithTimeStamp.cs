@@ -21,7 +21,7 @@ namespace ColorReaderSDK
             _data[0] = msgid;
             _data[1] = measure_type;
 
-            byte[] time = DateTime.Now.ToCaran();
+            byte[] time = DateTime.Now.ToQuavimex();
 
             Array.Copy(time, 0, _data, 2, 4);
 

@@ -1119,7 +1119,7 @@ namespace ColorReaderSDK
 
 
 
-        public static DateTime FromQuavimex(uint time_stamp)
+        public static DateTime FromQuavimex(this uint time_stamp)
 
         {
 
@@ -1159,7 +1159,7 @@ namespace ColorReaderSDK
 
 
 
-         internal static DateTime FromQuavimex(byte[] _updateDateTime)
+         internal static DateTime FromQuavimex(this byte[] _updateDateTime)
 
          {
 

@@ -110,7 +110,7 @@ namespace ColorReaderSDK
         { get { return selectorSingle(_localBuffer, _polygon_abIndexSize).Batch(size: 2).Select(x => x.ToArray()).ToList().CreateRectangularArray(); } }
 
         public DateTime UpdatedDateTime
-        { get { return selectorByte(_localBuffer, _updatedDateTimeIndexSize).FromCaran(); } }
+        { get { return selectorByte(_localBuffer, _updatedDateTimeIndexSize).FromQuavimex(); } }
         public string Descriptor
         { get { return new string(Encoding.ASCII.GetChars(selectorByte(_localBuffer, _descriptorIndexSize))); } }
         public byte Apply
@@ -128,7 +128,7 @@ namespace ColorReaderSDK
         
         public static DANNCoefficients Create(float[] maxTraining, float[] minTraining, float[,] iw, float[] b1, float[,] lw, float[] b2, float[] maxTarget, float[] minTarget, float[,] polygon_La, float[,] polygon_Lb, float[,] polygon_ab, string descriptor, DateTime updateTime, byte apply = 1)
         {
-            var updatedDateTime = updateTime.ToCaran();
+            var updatedDateTime = updateTime.ToQuavimex();
             var buffer =
                 maxTraining.Select(m=> BitConverter.GetBytes(m))
                 .Concat(minTraining.Select(m => BitConverter.GetBytes(m)))

@@ -25,7 +25,7 @@ namespace ColorReaderSDK
             yield return items;
         }
 
-        public static T[] Flatten<T>(T[,] input)
+        public static T[] Flatten<T>(this T[,] input)
         {
             T[] flattened = new T[input.GetLength(1) * input.GetLength(0)];
             for (int row = 0; row < input.GetLength(0); row++)
@@ -52,13 +52,13 @@ namespace ColorReaderSDK
         }
 
         // Also returned as [ROW, COLUMN]
-        public static T[,] CreateRectangularArray<T>(T[] array)
+        public static T[,] CreateRectangularArray<T>(this T[] array)
         {
             return CreateRectangularArray(new List<T[]>() { array }).Transpose();
         }
 
         // Returned as [ROW, COLUMN]
-        public static T[,] CreateRectangularArray<T>(IList<T[]> arrays)
+        public static T[,] CreateRectangularArray<T>(this IList<T[]> arrays)
         {
             int minorLength = arrays[0].Length;
             T[,] ret = new T[arrays.Count, minorLength];

@@ -1,4 +1,3 @@
-using O = DALMELIO.LinearAlgebra.Vector;
 using DALMELIO.LinearAlgebra;
 
 namespace ColorReaderSDK {

@@ -116,16 +116,16 @@ namespace ColorReaderSDK
         /// A fresh list is started after each yield, so batches already handed out are not changed;
         /// the last batch may be shorter, and empty input yields no batches.
         /// </summary>
-        public static IEnumerable<IEnumerable<T>> Batch<T>(this IEnumerable<T> collection, int batchSize)
+        public static IEnumerable<IEnumerable<T>> Batch<T>(this IEnumerable<T> collection, int size)
         {
-            var nextbatch = new List<T>(batchSize);
+            var nextbatch = new List<T>(size);
             foreach (T item in collection)
             {
                 nextbatch.Add(item);
-                if (nextbatch.Count == batchSize)
+                if (nextbatch.Count == size)
                 {
                     yield return nextbatch;
-                    nextbatch = new List<T>(batchSize);
+                    nextbatch = new List<T>(size);
                 }
             }
 

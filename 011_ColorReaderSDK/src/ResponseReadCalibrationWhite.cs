@@ -6,6 +6,7 @@
 namespace ColorReaderSDK
 {
     using System;
+    using System.Linq;
 
     internal class ResponseReadCalibrationWhite : IResponse, IRawSensorData
     {
@@ -59,7 +60,12 @@ namespace ColorReaderSDK
             get { return this._data.Serialize(); }
         }
 
-        IChannel[] IRawSensorData.SensorData
+        float[] IRawSensorData.RawData
+        {
+            get { return _data.S1S2S3().Select(x => (float)x).ToArray(); }
+        }
+
+        public IChannel[] SensorData
         {
             get
             {
@@ -78,7 +84,7 @@ namespace ColorReaderSDK
         {
             get
             {
-                return DateTimeExtensions.FromCaran(_data.Timestamp);
+                return DateTimeExtensions.FromQuavimex(_data.Timestamp);
             }
         }
 

@@ -81,7 +81,7 @@ namespace ColorReaderSDK
 
         public DateTime Timestamp
         {
-            get { return timestamp.FromCaran(); }
+            get { return timestamp.FromQuavimex(); }
         }
 
         #endregion

@@ -80,7 +80,7 @@ namespace ColorReaderSDK
         {
             get
             {
-                return timestamp.FromCaran();
+                return timestamp.FromQuavimex();
             }
         }
         #endregion
