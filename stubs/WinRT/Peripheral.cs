@@ -90,7 +90,7 @@ namespace ColorReaderSimulation
     /// <summary>The peripherals in range.</summary>
     public static class Peripherals
     {
-        private static readonly List<Peripheral> _all = new List<Peripheral>();
+        private static readonly List<Peripheral> _all = new List<Peripheral> { SimulatedColorReader.FromSettings() };
 
         public static void Add(Peripheral peripheral) { lock (_all) _all.Add(peripheral); }
         public static void Clear() { lock (_all) _all.Clear(); }
