@@ -94,6 +94,7 @@ namespace Windows.Devices.Enumeration
                         var added = Added;
                         if (added != null) added(this, new DeviceInformation(peripheral));
                     }
+                    System.Threading.Thread.Sleep(200);    // a scan takes its time
                     if (Status != DeviceWatcherStatus.Started) return;
                     var completed = EnumerationCompleted;
                     if (completed != null) completed(this, null);
