@@ -80,11 +80,12 @@ namespace Selvera.Destiny.LchConversion
             {
 
                 string rootPath = _sourceRootPath;
+                string targetRootPath = _targetRootPath;
                 string[] directories = Directory.GetDirectories(rootPath);
                 foreach (string directory in directories)
                 {
                     _sourceRootPath = directory;
-                    _targetRootPath = directory;
+                    _targetRootPath = Path.Combine(targetRootPath, Path.GetFileName(directory));
 
                     success = false;
                     Generate_();
@@ -221,6 +222,7 @@ namespace Selvera.Destiny.LchConversion
             }
             catch (Exception ex)
             {
+                success = false;
             }
         }
 
@@ -385,7 +387,7 @@ namespace Selvera.Destiny.LchConversion
 
                 // create byte array to copy pixel values
                 int step = Depth / 8;
-                Pixels = new byte[PixelCount * step];
+                Pixels = new byte[bitmapData.Stride * Height];
                 Iptr = bitmapData.Scan0;
 
                 // Copy data from pointer to array
@@ -432,7 +434,7 @@ namespace Selvera.Destiny.LchConversion
             int step = Depth / 8;
 
             // Get start index of the specified pixel
-            int i = ((y * Width) + x) * step;
+            int i = y * bitmapData.Stride + x * step;
 
             if (i > Pixels.Length - step)
                 throw new IndexOutOfRangeException();
@@ -474,7 +476,7 @@ namespace Selvera.Destiny.LchConversion
             int step = Depth / 8;
 
             // Get start index of the specified pixel
-            int i = ((y * Width) + x) * step;
+            int i = y * bitmapData.Stride + x * step;
 
             if (Depth == 32) // For 32 bpp set Red, Green, Blue and Alpha
             {

@@ -83,7 +83,7 @@ namespace Selvera.Destiny.LchConversion.Map
 			Pixels[index] = current;
 			
 			// New Map
-			if (index == 0) {
+			if (PixelCount++ == 0) {
 				MinX = MaxX = x;
 				MinY = MaxY = y;
 

@@ -347,7 +347,7 @@ namespace Selvera.Destiny.LchConversion.MathUtils
         /// </summary>
         /// <param name="rawHue">the unwrapped hue value</param>
         /// <returns>the rawHue value wrapped to the range -PI to PI</returns>
-        public static float WrapHue(float rawHue)
+        public static float WrapHue(this float rawHue)
         {
             float hue = rawHue;
             const float delta_t = 0.000499f;
