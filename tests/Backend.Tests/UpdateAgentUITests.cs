@@ -6,6 +6,10 @@ using JALRERIX.Update.Agent.Common;
 using JALRERIX.Update.Agent.UI;
 using Xunit;
 
+// Windows Forms and GDI+ under Mono are not safe across threads, and the simulated colour
+// readers and ColorMath's weighting functions are static: the test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Backend.Tests
 {
     /// <summary>JALRERIX.Update.Agent.UI (005 + 009), under Xvfb.</summary>
