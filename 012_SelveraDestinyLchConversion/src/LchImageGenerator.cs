@@ -366,9 +366,6 @@ namespace Selvera.Destiny.LchConversion
                 Width = source.Width;
                 Height = source.Height;
 
-                // get total locked pixels count
-                int PixelCount = Width * Height;
-
                 // Create rectangle to lock
                 Rectangle rect = new Rectangle(0, 0, Width, Height);
 

@@ -232,7 +232,6 @@ namespace ColorReaderSimulation
         private byte[] Flash()
         {
             if (_flash != null) return _flash;
-            var flash = Enumerable.Repeat((byte)0xFF, 1024 + 32 * Math.Max(FandeckColors.Count, 1)).ToArray();
             if (Type == SimulatedDeviceType.ColorReaderPRO && FandeckColors.Count == 0)
             {
                 float[] lab = Lab(Xyz());
@@ -240,8 +239,8 @@ namespace ColorReaderSimulation
                 float[][] offsets = { new[] { 0f, 0f, 0f }, new[] { 3f, 1f, -2f }, new[] { -4f, 2f, 5f }, new[] { 8f, -6f, 3f }, new[] { -15f, 10f, 12f } };
                 for (int i = 0; i < names.Length; i++)
                     FandeckColors.Add(Tuple.Create(names[i], new[] { lab[0] + offsets[i][0], lab[1] + offsets[i][1], lab[2] + offsets[i][2] }));
-                flash = Enumerable.Repeat((byte)0xFF, 1024 + 32 * FandeckColors.Count).ToArray();
             }
+            var flash = Enumerable.Repeat((byte)0xFF, 1024 + 32 * FandeckColors.Count).ToArray();
             if (FandeckColors.Count > 0)
             {
                 var header = new List<byte>(Encoding.ASCII.GetBytes("2026-01-01"));
