@@ -1,8 +1,8 @@
 // Stand-in for Windows Installer's MsiExec.exe with the one command JALRERIX.Update.Agent.Refresh
 // gives: "/qn /X{product code} [PROPERTY=value ...]". Installed products are the entries of a
 // folder (environment variable MSIEXEC_PRODUCTS, by default <local application data>/InstalledProducts),
-// one file per product code; uninstalling deletes that entry. An unknown product ends with 1605,
-// as Windows Installer does.
+// one file per product code; uninstalling deletes that entry. An unknown product ends with 1605
+// as Windows Installer does (69 where exit codes are one byte).
 using System;
 using System.IO;
 using System.Linq;
