@@ -300,9 +300,10 @@ namespace ColorReaderSDK
 
             _discovery.EnumerationChanged += (sender, e) =>
             {
-                // The reconnect search runs only while auto-reconnect is wanted and the link is
-                // down, so events that arrive after a successful reopen are ignored.
-                if(NeedAutoReconnectSupport && IsAutoReconnectAvailable && !_communicator.IsAvailable())
+                // The reconnect search runs only while auto-reconnect is wanted, the link is down
+                // and the device is NotAvailable, so events that arrive after a successful reopen
+                // or after Disconnect are ignored.
+                if(NeedAutoReconnectSupport && IsAutoReconnectAvailable && !_communicator.IsAvailable() && _connectionStatus == eDeviceConnectionStatus.NotAvailable)
                     {
                     // When a pass ends and the wanted device id has been seen, a connected event
                     // is raised that runs OpenAsync(true). When it has not been seen, enumeration
@@ -371,13 +372,14 @@ namespace ColorReaderSDK
         /// <returns></returns>
         public bool Disconnect()
         {
-            // Stopping enumeration first ends any pending reconnect search, so the discovery
-            // handler cannot reopen the device after this call.
+            // Closing first sets the status to Disconnected, so the discovery handler ignores the
+            // Stopped event that ending a pending reconnect search raises, and cannot reopen the
+            // device after this call.
+            Close();
             if(_discovery.IsEnumerating)
             {
                 _discovery.StopEnumeration();
             }
-            Close();
             return true;
         }
 

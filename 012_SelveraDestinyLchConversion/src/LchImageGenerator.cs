@@ -157,6 +157,7 @@ namespace Selvera.Destiny.LchConversion
                         flag &= int.TryParse(dimStrings[1], styles, provider, out height);
                         if (!flag)
                         {
+                            success = false;
                             return;
                         }
 

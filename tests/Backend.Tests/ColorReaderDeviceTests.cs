@@ -161,11 +161,13 @@ namespace Backend.Tests
             device.IlluminantObserver = eIlluminantObserver.D50_2Deg;
             Assert.True(device.MeasureAsync().Result.Item1);
 
-            // Disconnect during the search stops it and leaves the device disconnected
+            // Disconnect during the search ends it: the device stays disconnected when the reader is back
             reader.DropLink();
             Assert.True(device.Disconnect());
+            reconnected.Reset();
+            reader.RestoreLink();
+            Assert.False(reconnected.Wait(3000));
             Assert.Equal(eDeviceConnectionStatus.Disconnected, device.ConnectionStatus);
-            device.NeedAutoReconnectSupport = false;
         }
 
         [Fact]

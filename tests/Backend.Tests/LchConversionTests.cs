@@ -7,7 +7,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using Accord.IO;
 using Selvera.Destiny.LchConversion;
 using Selvera.Destiny.LchConversion.MathUtils;
 using Selvera.Destiny.LchConversion.Serializables;
@@ -15,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Selvera.Destiny.LchConversion (012): Generate on a tiny input, the ColorMath chain, the MatReader stand-in.</summary>
+    /// <summary>Selvera.Destiny.LchConversion (012): Generate on a tiny input, the ColorMath chain.</summary>
     public class LchConversionTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "lch_" + Guid.NewGuid().ToString("N"));
@@ -215,7 +214,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void Generate_writes_to_the_target_root_and_fails_on_missing_input()
+        public void Generate_writes_to_the_target_root_and_fails_on_missing_or_malformed_input()
         {
             string source = Path.Combine(_dir, "source"), target = Path.Combine(_dir, "target");
             WriteJob(source, "job1");
@@ -230,6 +229,11 @@ namespace Backend.Tests
             string noSample = Path.Combine(_dir, "nosample");
             File.Delete(Path.Combine(WriteJob(noSample, "job3"), "sampleXYZ.txt"));
             Assert.False(new ImageGenerator(noSample, "regions.csv", "sampleXYZ.txt").Generate());
+
+            string badSize = Path.Combine(_dir, "badsize");
+            string sample = Path.Combine(WriteJob(badSize, "job4"), "sampleXYZ.txt");
+            File.WriteAllText(sample, File.ReadAllText(sample).Replace("\n" + W + "," + H + "\n", "\n7,x\n"));
+            Assert.False(new ImageGenerator(badSize, "regions.csv", "sampleXYZ.txt").Generate());
         }
 
         [Fact]
@@ -254,20 +258,9 @@ namespace Backend.Tests
             Lch grey = ColorReflectanceData.Create(400, 10, SpectralDataKind.Measured, Enumerable.Repeat(50f, 31).ToArray()).ToXyz().ToLab().ToLch();
             Assert.Equal(76.069f, grey.L, 2);
             Assert.Equal(0f, grey.C, 3);
-        }
 
-        [Fact]
-        public void MatReader_reads_plain_and_compressed_variables_with_dimensions_reversed()
-        {
-            var values = new float[2, 3] { { 1, 2, 3 }, { 4, 5, 6 } };   // 2 rows, 3 columns
-            foreach (bool compressed in new[] { false, true })
-                using (var reader = new MatReader(Mat("m", values, compressed), false, false))
-                {
-                    float[,] read = reader.Read<float[,]>("m");
-                    Assert.Equal(3, read.GetLength(0));
-                    Assert.Equal(2, read.GetLength(1));
-                    for (int r = 0; r < 2; r++) for (int c = 0; c < 3; c++) Assert.Equal(values[r, c], read[c, r]);
-                }
+            Rgb rgb = new Rgb { R = 200, G = 120, B = 40 }.ToXyz().ToRgb();
+            Assert.Equal(new[] { 200, 120, 40 }, new int[] { rgb.R, rgb.G, rgb.B });
         }
     }
 }

@@ -251,7 +251,7 @@ namespace Selvera.Destiny.LchConversion.MathUtils
 
         public static Rgb ToRgb(this Xyz source)
         {
-            double[] xyzValues = { source.X, source.Y, source.Z };
+            double[] xyzValues = { source.X / 100, source.Y / 100, source.Z / 100 };
 
             double linearR = MatrixMath.DotProduct(xyzValues, _xyzToRgbXVector);
             double linearG = MatrixMath.DotProduct(xyzValues, _xyzToRgbYVector);
