@@ -48,10 +48,6 @@ namespace ColorReaderSDK
         private List<DeviceInformation> unusedDevices = new List<DeviceInformation>();
         private DeviceWatcher deviceWatcher;
 
-        /// <summary>
-        /// This is evaluated lazily on each enumeration, in the collection's RSSI order. Names are
-        /// trimmed, and devices whose trimmed name is empty are left out.
-        /// </summary>
         public BluetoothLEDeviceDiscovery()
         {
             string[] requestedProperties = { "System.Devices.Aep.Bluetooth.Le.IsConnectable", "System.Devices.Aep.IsConnected",
@@ -65,6 +61,10 @@ namespace ColorReaderSDK
             BluetoothLEDevices.CollectionChanged += BluetoothLEDevices_CollectionChanged;
         }
 
+        /// <summary>
+        /// This is evaluated lazily on each enumeration, in the collection's RSSI order. Names are
+        /// trimmed, and devices whose trimmed name is empty are left out.
+        /// </summary>
         public IEnumerable<DeviceInfo> Devices => BluetoothLEDevices
                 .Select(d => new DeviceInfo(d.DeviceInfo.Name.Trim(), d.DeviceInfo.Id))
                 .Where(d => d.Name.Length > 0);

@@ -7,7 +7,11 @@ using ColorReaderSDK;
 
 static class Program
 {
-    static int Main()
+    // Environment.Exit ends the process at once; Mono 6.8 may otherwise wait for an idle
+    // thread-pool worker after the last line.
+    static void Main() { Environment.Exit(Run()); }
+
+    static int Run()
     {
         var discovery = new BluetoothLEDeviceDiscovery();
         var done = new ManualResetEventSlim();

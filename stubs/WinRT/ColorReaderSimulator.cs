@@ -1,8 +1,8 @@
 // Part of the Bluetooth stand-in: a simulated colour reader that speaks the framed protocol of the
 // real device over its GATT characteristics (see the README). Its measurements come from one
-// sample reflectance curve; its fandeck flash image is built from a few colours of that curve's
-// neighbourhood. Settings: COLORREADER_SIM_TYPE (ColorReader, ColorReaderPRO, Wolverine) and
-// COLORREADER_SIM_CURVE (31 comma-separated percentages, 400..700 nm).
+// sample reflectance curve; its fandeck flash image holds five fixed colours. Settings:
+// COLORREADER_SIM_TYPE (ColorReader, ColorReaderPRO, Wolverine) and COLORREADER_SIM_CURVE
+// (31 comma-separated percentages, 400..700 nm).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -234,11 +234,10 @@ namespace ColorReaderSimulation
             if (_flash != null) return _flash;
             if (Type == SimulatedDeviceType.ColorReaderPRO && FandeckColors.Count == 0)
             {
-                float[] lab = Lab(Xyz());
                 string[] names = { "SIM-0001", "SIM-0002", "SIM-0003", "SIM-0004", "SIM-0005" };
-                float[][] offsets = { new[] { 0f, 0f, 0f }, new[] { 3f, 1f, -2f }, new[] { -4f, 2f, 5f }, new[] { 8f, -6f, 3f }, new[] { -15f, 10f, 12f } };
+                float[][] colors = { new[] { 92f, 0f, 4f }, new[] { 55f, 8f, -38f }, new[] { 48f, 52f, 30f }, new[] { 68f, -35f, 42f }, new[] { 30f, 3f, -6f } };
                 for (int i = 0; i < names.Length; i++)
-                    FandeckColors.Add(Tuple.Create(names[i], new[] { lab[0] + offsets[i][0], lab[1] + offsets[i][1], lab[2] + offsets[i][2] }));
+                    FandeckColors.Add(Tuple.Create(names[i], colors[i]));
             }
             var flash = Enumerable.Repeat((byte)0xFF, 1024 + 32 * FandeckColors.Count).ToArray();
             if (FandeckColors.Count > 0)
