@@ -38,6 +38,12 @@ namespace ColorReaderSimulation
             _tx = new PeripheralCharacteristic(this, Tx, GattCharacteristicProperties.Indicate, null);
             Characteristics.Add(_tx);
             Characteristics.Add(new PeripheralCharacteristic(this, Mode, GattCharacteristicProperties.Read | GattCharacteristicProperties.Write, null));
+            if (type == SimulatedDeviceType.ColorReaderPRO)
+            {
+                float[][] colors = { new[] { 92f, 0f, 4f }, new[] { 55f, 8f, -38f }, new[] { 48f, 52f, 30f }, new[] { 68f, -35f, 42f }, new[] { 30f, 3f, -6f } };
+                for (int i = 0; i < colors.Length; i++)
+                    FandeckColors.Add(Tuple.Create("SIM-000" + (i + 1), colors[i]));
+            }
         }
 
         /// <summary>The simulator the settings describe (type and curve from the environment).</summary>
@@ -65,7 +71,7 @@ namespace ColorReaderSimulation
         public byte Result { get; set; }
         /// <summary>DANN coefficients (1792 bytes) the device holds, or null for none.</summary>
         public byte[] DannCoefficients { get; set; }
-        /// <summary>The fandeck colours (name, L, a, b) of the PRO's flash image, all of fandeck 1.</summary>
+        /// <summary>The fandeck colours (name, L, a, b) of the PRO's flash image, all of fandeck 1; none on the other types.</summary>
         public List<Tuple<string, float[]>> FandeckColors { get; private set; } = new List<Tuple<string, float[]>>();
 
         public override Guid ServiceUuid { get { return Service; } }
@@ -95,7 +101,8 @@ namespace ColorReaderSimulation
                 _tx.Indicate(framed.Skip(i).Take(20).ToArray());
         }
 
-        internal static byte[] Frame(byte[] payload)
+        /// <summary>Frames a payload as the device does: STX, ASCII nibbles, checksum nibbles, ETX.</summary>
+        public static byte[] Frame(params byte[] payload)
         {
             var frame = new List<byte> { 0x02 };
             int sum = 0;
@@ -232,13 +239,6 @@ namespace ColorReaderSimulation
         private byte[] Flash()
         {
             if (_flash != null) return _flash;
-            if (Type == SimulatedDeviceType.ColorReaderPRO && FandeckColors.Count == 0)
-            {
-                string[] names = { "SIM-0001", "SIM-0002", "SIM-0003", "SIM-0004", "SIM-0005" };
-                float[][] colors = { new[] { 92f, 0f, 4f }, new[] { 55f, 8f, -38f }, new[] { 48f, 52f, 30f }, new[] { 68f, -35f, 42f }, new[] { 30f, 3f, -6f } };
-                for (int i = 0; i < names.Length; i++)
-                    FandeckColors.Add(Tuple.Create(names[i], colors[i]));
-            }
             var flash = Enumerable.Repeat((byte)0xFF, 1024 + 32 * FandeckColors.Count).ToArray();
             if (FandeckColors.Count > 0)
             {
@@ -273,7 +273,6 @@ namespace ColorReaderSimulation
         /// <summary>The indices of the three records nearest to the point (Euclidean distance in L*a*b*).</summary>
         private byte[] Nearest(float[] point)
         {
-            Flash();
             return FandeckColors.Select((c, i) => new { i, d = c.Item2.Zip(point, (x, y) => (x - y) * (x - y)).Sum() })
                 .OrderBy(c => c.d).Take(3).SelectMany(c => BitConverter.GetBytes((ushort)c.i)).ToArray();
         }
