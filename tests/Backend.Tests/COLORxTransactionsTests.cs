@@ -72,20 +72,20 @@ namespace Backend.Tests
     /// <summary>JALRERIX.COLORx.Transactions (003) with the DAL assemblies (014, 015) and the COLORx items (001, 002).</summary>
     public class COLORxTransactionsTests
     {
+        private static readonly FieldInfo DalField = typeof(BM_TransactionList).GetField("_dalTransaction", BindingFlags.NonPublic | BindingFlags.Instance);
+
         private static BM_TransactionList ListOn(RecordingDal dal, BM_DatabaseType type = BM_DatabaseType.Database_SQL)
         {
             var list = new BM_TransactionList(type);
-            typeof(BM_TransactionList).GetField("_dalTransaction", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(list, dal);
+            DalField.SetValue(list, dal);
             return list;
         }
 
         [Fact]
         public void Loads_the_DAL_assembly_of_each_database_type_by_name()
         {
-            Assert.IsType<JALRERIX.COLORx.DAL.Transactions.SQL.BM_DAL_Transaction>(
-                typeof(BM_TransactionList).GetField("_dalTransaction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new BM_TransactionList(BM_DatabaseType.Database_SQL)));
-            Assert.IsType<JALRERIX.COLORx.DAL.Transactions.Access.BM_DAL_Transaction>(
-                typeof(BM_TransactionList).GetField("_dalTransaction", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new BM_TransactionList(BM_DatabaseType.Database_Access)));
+            Assert.IsType<JALRERIX.COLORx.DAL.Transactions.SQL.BM_DAL_Transaction>(DalField.GetValue(new BM_TransactionList(BM_DatabaseType.Database_SQL)));
+            Assert.IsType<JALRERIX.COLORx.DAL.Transactions.Access.BM_DAL_Transaction>(DalField.GetValue(new BM_TransactionList(BM_DatabaseType.Database_Access)));
             var ex = Assert.Throws<Exception>(() => new BM_TransactionList(BM_DatabaseType.Database_Xml));
             Assert.Equal("Database Type has not been implemented", ex.Message);
         }

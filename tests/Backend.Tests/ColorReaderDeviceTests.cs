@@ -16,7 +16,7 @@ namespace Backend.Tests
         private static SimulatedColorReader Reader(SimulatedDeviceType type)
         {
             Peripherals.Clear();
-            var reader = new SimulatedColorReader(Id, type, ColorReaderSDKTests.BlueCurve());
+            var reader = new SimulatedColorReader(Id, type, SimulatedColorReader.DefaultCurve());
             Peripherals.Add(reader);
             return reader;
         }

@@ -1,7 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using ColorReaderSDK;
+using ColorReaderSimulation;
 using Xunit;
 
 namespace Backend.Tests
@@ -9,28 +9,11 @@ namespace Backend.Tests
     /// <summary>ColorReaderSDK (011): framing, date codec, colour maths and DANN coefficients through the library's own code.</summary>
     public class ColorReaderSDKTests
     {
-        /// <summary>Frames a payload as the device does: STX, ASCII nibbles, checksum nibbles, ETX.</summary>
-        internal static byte[] Frame(params byte[] payload)
-        {
-            var frame = new List<byte> { 0x02 };
-            int sum = 0;
-            foreach (byte b in payload) { frame.Add((byte)((b >> 4) + 0x30)); frame.Add((byte)((b & 0xF) + 0x30)); sum += b; }
-            frame.Add((byte)(((sum & 0xF0) >> 4) + 0x30));
-            frame.Add((byte)((sum & 0xF) + 0x30));
-            frame.Add(0x03);
-            return frame.ToArray();
-        }
-
-        internal static float[] BlueCurve()
-        {
-            return Enumerable.Range(0, 31).Select(i => (float)(20 + 40 * Math.Exp(-Math.Pow((400 + 10 * i - 460) / 40.0, 2)))).ToArray();
-        }
-
         [Fact]
         public void Commands_and_replies_are_framed_as_ascii_nibbles_with_a_checksum()
         {
             Assert.Equal(new byte[] { 0x02, 0x38, 0x30, 0x30, 0x31, 0x38, 0x31, 0x03 }, new CommandMaker(new CommandIdentify()).Command());
-            Assert.Equal(Frame(0x80, 0x01), new CommandMaker(new CommandIdentify()).Command());
+            Assert.Equal(SimulatedColorReader.Frame(0x80, 0x01), new CommandMaker(new CommandIdentify()).Command());
 
             var when = new DateTime(2026, 7, 8, 9, 10, 11);
             byte[] payload = new byte[] { 0xC2, 0x95 }.Concat(when.ToQuavimex())
@@ -38,23 +21,23 @@ namespace Backend.Tests
             var lab = new ResponseReadLAB();
             var receiver = new ResponseReciever(lab);
             Assert.Equal(2 * 19 + 4, receiver.GetResponseLength());
-            Assert.True(receiver.Process(Frame(payload)));
+            Assert.True(receiver.Process(SimulatedColorReader.Frame(payload)));
             Assert.Equal(new[] { 52.5f, -3.25f, 18f }, new[] { lab.L, lab.a, lab.b });
             Assert.Equal(when, lab.Timestamp);
 
-            byte[] corrupt = Frame(payload);
+            byte[] corrupt = SimulatedColorReader.Frame(payload);
             corrupt[corrupt.Length - 2]++;
             Assert.False(new ResponseReciever(new ResponseReadLAB()).Process(corrupt));
-            Assert.False(new ResponseReciever(new ResponseReadLAB()).Process(Frame(payload).Take(20).ToArray()));
+            Assert.False(new ResponseReciever(new ResponseReadLAB()).Process(SimulatedColorReader.Frame(payload).Take(20).ToArray()));
             payload[payload.Length - 1] = 0;
-            Assert.False(new ResponseReciever(new ResponseReadLAB()).Process(Frame(payload)));
+            Assert.False(new ResponseReciever(new ResponseReadLAB()).Process(SimulatedColorReader.Frame(payload)));
         }
 
         [Fact]
         public void The_measure_button_frame_is_recognised_and_nothing_else()
         {
             Assert.True(new ResponseReciever(ReadMeasurementButtonPressedResponse.Create()).Process(new byte[] { 0x02, 0x3C, 0x36, 0x3C, 0x36, 0x03 }));
-            Assert.False(new ResponseReciever(ReadMeasurementButtonPressedResponse.Create()).Process(Frame(0xC5)));
+            Assert.False(new ResponseReciever(ReadMeasurementButtonPressedResponse.Create()).Process(SimulatedColorReader.Frame(0xC5)));
             Assert.False(new ResponseReciever(ReadMeasurementButtonPressedResponse.Create()).Process(new byte[] { 0x02, 0x3C, 0x36, 0x3C, 0x37, 0x03 }));
         }
 
@@ -82,7 +65,7 @@ namespace Backend.Tests
             Assert.Equal(100f, white.Y, 2);
 
             // expected values computed independently from the CIE tables (ASTM E308 end-folding)
-            ColorimetricOutput blue = Calculations.SpectralToColorimetricOutput(BlueCurve(), observer, null);
+            ColorimetricOutput blue = Calculations.SpectralToColorimetricOutput(SimulatedColorReader.DefaultCurve(), observer, null);
             Assert.Equal(observer, blue.IlluminantObserver);
             Assert.InRange(blue.L, L - 0.02f, L + 0.02f);
             Assert.InRange(blue.a, a - 0.02f, a + 0.02f);
