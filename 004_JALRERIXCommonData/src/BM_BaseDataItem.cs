@@ -20,9 +20,9 @@ namespace JALRERIX.Common.Data
         public virtual bool MapDataColumns(DataTable dataTable, int rowIndex)
         {
             bool dataMapped = false;
-            if (dataTable != null && rowIndex > 0 && rowIndex <= dataTable.Rows.Count - 1)
+            if (dataTable != null && rowIndex >= 0 && rowIndex <= dataTable.Rows.Count - 1)
             {
-                dataMapped = this.MapDataColumns(dataTable.Rows[rowIndex]);
+                dataMapped = this.MapDataColumns(dataTable.Rows[rowIndex], typeof(BM_ColumnAttributes));
             }
             
             return dataMapped;
@@ -50,10 +50,10 @@ namespace JALRERIX.Common.Data
 
                 foreach (PropertyInfo property in properties)
                 {
-                    if (typeof(IBM_BaseDataList).IsAssignableFrom(property.PropertyType) && recurseLists != false)
+                    if (typeof(IBM_BaseDataList).IsAssignableFrom(property.PropertyType))
                     {
                         object theList = property.GetValue(this, null);
-                        if (theList != null)
+                        if (theList != null && recurseLists != false)
                         {
                             // map the one to many collection..
                             // the columnAttributeType is used to test for the 
@@ -62,14 +62,14 @@ namespace JALRERIX.Common.Data
                             dataList.FillList(row, columnAttributeType, true);
                         }
                     }
-                    else
+                    else if (property.CanWrite)
                     {
                         // set property to null
                         property.SetValue(this, null, null);
 
                         // get attribute out of property (if it has one)
-                        columnAttribute = (BM_ColumnAttributes)Attribute.GetCustomAttribute(property,
-                            columnAttributeType, false);
+                        columnAttribute = (BM_ColumnAttributes)Attribute.GetCustomAttributes(property,
+                            columnAttributeType, false).FirstOrDefault();
 
                         if (columnAttribute != null)
                         {
@@ -212,7 +212,7 @@ namespace JALRERIX.Common.Data
         {
             if (row[columnName] == DBNull.Value)
                 return BM_DataConstants.NullLong;
-            return (long)row[columnName];
+            return (Convert.ToInt64(row[columnName]));
         }
         #endregion
     }

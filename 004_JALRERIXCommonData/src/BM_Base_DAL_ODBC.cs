@@ -83,6 +83,7 @@ namespace JALRERIX.Common.Data
 			    }
 			    catch
 			    {
+				    conn.Dispose();
 				    throw;
 			    }
 		    }
@@ -332,6 +333,7 @@ namespace JALRERIX.Common.Data
 	    {
 		    OdbcParameter returnValue = CreateParameter(paramName, paramType, paramValue);
 		    returnValue.Size = size;
+		    returnValue.Precision = precision;
 		    return returnValue;
 	    }
 
@@ -340,6 +342,7 @@ namespace JALRERIX.Common.Data
 		    OdbcParameter returnValue = CreateParameter(paramName, paramType, paramValue);
 		    returnValue.Direction = direction;
 		    returnValue.Size = size;
+		    returnValue.Precision = precision;
 		    return returnValue;
 	    }
 

@@ -84,6 +84,7 @@ namespace JALRERIX.Common.Data
 			    }
 			    catch
 			    {
+				    conn.Dispose();
 				    throw;
 			    }
 		    }
@@ -335,6 +336,7 @@ namespace JALRERIX.Common.Data
 	    {
 		    OleDbParameter returnValue = CreateParameter(paramName, paramType, paramValue);
 		    returnValue.Size = size;
+		    returnValue.Precision = precision;
 		    return returnValue;
 	    }
 
@@ -343,6 +345,7 @@ namespace JALRERIX.Common.Data
 		    OleDbParameter returnValue = CreateParameter(paramName, paramType, paramValue);
 		    returnValue.Direction = direction;
 		    returnValue.Size = size;
+		    returnValue.Precision = precision;
 		    return returnValue;
 	    }
 

@@ -82,6 +82,7 @@ namespace JALRERIX.Common.Data
                 }
                 catch
                 {
+                    conn.Dispose();
                     throw;
                 }
             }
@@ -181,6 +182,13 @@ namespace JALRERIX.Common.Data
             {
                 try
                 {
+                    if (cmdType == CommandType.StoredProcedure)
+                    {
+                        // override the cmdText value by adding the schemaname before the call to the storedprocedure
+                        // from retrieved datbase.config file entry
+                        if (DatabaseSchemaName != "") cmdText = DatabaseSchemaName + "." + cmdText;
+                    }
+
                     OracleCommand cmd = conn.CreateCommand();
                     cmd.CommandText = cmdText;
                     cmd.CommandType = cmdType;

@@ -60,6 +60,7 @@ namespace JALRERIX.Common.Data
                 }
                 catch
                 {
+                    conn.Dispose();
                     throw;
                 }
             }
@@ -275,6 +276,7 @@ namespace JALRERIX.Common.Data
         {
             SqlParameter parm = CreateParameter(paramName, paramType, paramValue);
             parm.Size = size;
+            parm.Precision = precision;
             return parm;
         }
 
@@ -283,6 +285,7 @@ namespace JALRERIX.Common.Data
             SqlParameter parm = CreateParameter(paramName, paramType, paramValue);
             parm.Direction = direction;
             parm.Size = size;
+            parm.Precision = precision;
             return parm;
         }
         #endregion

@@ -20,9 +20,8 @@ namespace JALRERIX.Common.Data
   {
     /// <summary>
     /// Each column takes the property's name and type, so a property Qty of type int becomes column
-    /// Qty of Int32, and AutoIncrement columns count from 1 in steps of 1. GetCustomAttribute
-    /// matches any BM_ColumnAttributes subclass and throws AmbiguousMatchException when a property
-    /// has more than one.
+    /// Qty of Int32 (a nullable int? becomes Int32 too), and AutoIncrement columns count from 1 in
+    /// steps of 1. The first BM_ColumnAttributes of any subclass on a property gives its flags.
     /// </summary>
     public static DataTable CreateDataTable<T>(Object objectToWrite) // creates data table schema (i.e. column definitions) based on type definition
     {
@@ -38,7 +37,7 @@ namespace JALRERIX.Common.Data
         bool addColumn = true;
 
         // get custom attributes in a collection
-        attrib = (BM_ColumnAttributes)Attribute.GetCustomAttribute(p, typeof(BM_ColumnAttributes), false);
+        attrib = (BM_ColumnAttributes)Attribute.GetCustomAttributes(p, typeof(BM_ColumnAttributes), false).FirstOrDefault();
 
         // verify if custom attributes exist
         if (attrib != null)
@@ -51,7 +50,7 @@ namespace JALRERIX.Common.Data
         if (addColumn == true)
         {
           // create the column
-          DataColumn ormColumn = new DataColumn(p.Name, p.PropertyType);
+          DataColumn ormColumn = new DataColumn(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
 
           // check for custom attributes
           if (attrib != null)
@@ -89,7 +88,7 @@ namespace JALRERIX.Common.Data
           // do not write to autonumber columns (i.e. the data row is based upon a new empty data table)
           if (ormRow.Table.Columns[p.Name].AutoIncrement != true)
           {
-            ormRow[p.Name] = p.GetValue(objectToWrite, null); // populate the orm row with property values
+            ormRow[p.Name] = p.GetValue(objectToWrite, null) ?? DBNull.Value; // populate the orm row with property values
           }
         }
       }
@@ -170,7 +169,7 @@ namespace JALRERIX.Common.Data
         if (fctResult == true)
         {
             // get custom attributes in a collection
-            attrib = (BM_ColumnAttributes)Attribute.GetCustomAttribute(p, typeof(BM_ColumnAttributes), false);
+            attrib = (BM_ColumnAttributes)Attribute.GetCustomAttributes(p, typeof(BM_ColumnAttributes), false).FirstOrDefault();
 
             // verify if custom attributes exist
             if (attrib != null)
@@ -183,7 +182,7 @@ namespace JALRERIX.Common.Data
           if (dt.Columns.Contains(p.Name))
           {
             // evaluate if the data type between the ORM class and the data table column matches
-            if (!dt.Columns[p.Name].DataType.Equals(p.PropertyType))
+            if (!dt.Columns[p.Name].DataType.Equals(Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType))
             {
               fctResult = false; // ORM class and data table is not in synch - set indicator
               break;

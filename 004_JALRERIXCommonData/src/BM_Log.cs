@@ -1,11 +1,13 @@
 /*
  * Keeps an in-memory list of log entries of a caller-chosen BM_LogItem subtype and persists it as
- * XML. Entries are built and appended through AddToLog, then AppendToLog or ReadLog pass the whole
- * collection and a file path to BM_XML. The path given to the constructor is the fallback whenever
+ * XML. Entries are built and appended through AddToLog, then AppendToLog passes the entries not yet
+ * in a file and ReadLog the whole collection, with a file path, to BM_XML. The path given to the constructor is the fallback whenever
  * those two methods receive a null or empty name.
  */
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using JALRERIX.Common.Data;
 
 namespace JALRERIX.Common.Data
@@ -33,11 +35,16 @@ namespace JALRERIX.Common.Data
         /// </summary>
         private string _logFileName = "";
 
+        /// <summary>
+        /// Entries already appended to or read from a log file, which AppendToLog does not write again.
+        /// </summary>
+        private HashSet<T> _entriesInFile = new HashSet<T>();
+
         #endregion
 
         #region Methods
 
-        /// <summary>Appends the list to an XML file on disk.</summary>
+        /// <summary>Appends the entries not yet in a log file to an XML file on disk.</summary>
         /// <param name="fileName">The path of the file where the list will be appended</param>
         /// <returns>A bool indicating success.</returns>
         public bool AppendToLog(string fileName)
@@ -56,7 +63,9 @@ namespace JALRERIX.Common.Data
 
             BM_XML xml = new BM_XML();
 
-            xml.AppendXML<T>(fileName, this);
+            Collection<T> newEntries = new Collection<T>(this.Where(entry => !_entriesInFile.Contains(entry)).ToList());
+            xml.AppendXML<T>(fileName, newEntries);
+            _entriesInFile.UnionWith(newEntries);
 
             // set the function return
             fctResult = true;
@@ -85,7 +94,9 @@ namespace JALRERIX.Common.Data
 
             BM_XML xml = new BM_XML();
 
+            int entriesBefore = this.Count;
             xml.ReadXML<T>(fileName, this);
+            _entriesInFile.UnionWith(this.Skip(entriesBefore));
 
             // set the function return
             fctResult = true;

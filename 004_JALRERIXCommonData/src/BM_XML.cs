@@ -61,7 +61,7 @@ namespace JALRERIX.Common.Data
                 {
                     // or table schema does not match type schema
                     // create a new datatable
-                    dataTable = BM_Data.CreateDataTable<T>(collectionToWrite[0]);
+                    dataTable = BM_Data.CreateDataTable<T>(default(T));
                 }
                 // add each object to the datarow
                 for (int i = 0; i < collectionToWrite.Count; i++)
@@ -116,7 +116,7 @@ namespace JALRERIX.Common.Data
                 if (File.Exists(fileName) == false)
                 {
                     // create a new datatable
-                    dataTable = BM_Data.CreateDataTable<T>(collectionToWrite[0]);
+                    dataTable = BM_Data.CreateDataTable<T>(default(T));
                 }
                 else
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using JALRERIX.Common.Data;
 using JALRERIX.Update.Agent.Common;
@@ -27,6 +28,12 @@ namespace Backend.Tests
     }
 
     public class OrderList : BM_BaseDataList<Order> { }
+
+    public class Shipment
+    {
+        [BM_ColumnAttributes_SQL("ship_id")] [BM_ColumnAttributes_Access("ShipId")] public int Id { get; set; }
+        public DateTime? Shipped { get; set; }
+    }
 
     public class LogEntry : BM_LogItem { }
 
@@ -71,6 +78,19 @@ namespace Backend.Tests
             // the other attribute type reads other columns
             orders.FillList(OrderTable(), typeof(BM_ColumnAttributes_Access));
             Assert.Equal(new[] { 70, 80 }, new[] { orders[0].Id, orders[1].Id });
+
+            // without recursion the nested list is kept as it is
+            var order = new Order();
+            order.Lines.Add(new OrderLine());
+            Assert.True(order.MapDataColumns(OrderTable().Rows[1], typeof(BM_ColumnAttributes_SQL), false));
+            Assert.Equal(8, order.Id);
+            Assert.Single(order.Lines);
+
+            // the table overload maps the row at the index, the first included, by any column attribute
+            var line = new OrderLine();
+            Assert.True(line.MapDataColumns(OrderTable(), 0));
+            Assert.Equal("RED-1", line.Sku);
+            Assert.False(line.MapDataColumns(OrderTable(), 3));
         }
 
         [Fact]
@@ -131,6 +151,15 @@ namespace Backend.Tests
             wrongType.Columns.Remove("ReleaseStatus");
             wrongType.Columns.Add("ReleaseStatus", typeof(string));
             Assert.False(BM_Data.IsDataTableInSynch<BM_ReleaseItem>(wrongType));
+
+            // a property with several column attributes and a nullable property
+            DataTable shipments = BM_Data.CreateDataTable<Shipment>(null);
+            Assert.Equal(typeof(DateTime), shipments.Columns["Shipped"].DataType);
+            BM_Data.CreateDataRow<Shipment>(new Shipment(), shipments);
+            BM_Data.CreateDataRow<Shipment>(new Shipment { Shipped = new DateTime(2026, 1, 2) }, shipments);
+            Assert.Equal(DBNull.Value, shipments.Rows[0]["Shipped"]);
+            Assert.Equal(new DateTime(2026, 1, 2), BM_Data.FillCollection<Shipment>(shipments, null)[1].Shipped);
+            Assert.True(BM_Data.IsDataTableInSynch<Shipment>(shipments));
         }
 
         [Fact]
@@ -160,6 +189,12 @@ namespace Backend.Tests
             xml.WriteXML<LogEntry>(file, new Collection<LogEntry> { new LogEntry { EventId = 9 } });
             Assert.Equal(9, Assert.Single(xml.ReadXML<LogEntry>(file, null)).EventId);
 
+            // an empty collection writes a file with the schema and no rows
+            string empty = Path.Combine(_dir, "empty.xml");
+            xml.WriteXML<LogEntry>(empty, new Collection<LogEntry>());
+            Assert.True(xml.IsXMLInSynch<LogEntry>(empty));
+            Assert.Equal(0, xml.ReadXML(empty).Rows.Count);
+
             File.WriteAllText(file, "<not xml");
             var ex = Assert.Throws<Exception>(() => xml.ReadXML(file));
             Assert.Equal("Unable to read file: " + file, ex.Message);
@@ -170,17 +205,28 @@ namespace Backend.Tests
         {
             string file = Path.Combine(_dir, "agent.log.xml");
             var log = new BM_Log<LogEntry>(file);
+            Assert.True(log.AppendToLog(null));
+            Assert.True(File.Exists(file));
             var when = new DateTime(2026, 3, 4, 5, 6, 7);
             BM_LogItem item = log.AddToLog(when, 1, "DownloadColoRx", "AA", "DownloadStarted");
             Assert.IsType<LogEntry>(item);
             Assert.True(log.AppendToLog(null));
             Assert.True(log.AppendToLog(""));
 
+            log.AddToLog(when, 2, "CheckColoRxAvailable", "BB", "DownloadCompleted");
+            Assert.True(log.AppendToLog(null));
+
+            // each entry is written once, also after ReadLog loaded the file's entries
             var read = new BM_Log<LogEntry>();
             Assert.True(read.ReadLog(file));
             Assert.Equal(2, read.Count);
             Assert.Equal(when, read[0].TimeGenerated);
-            Assert.Equal("DownloadStarted", read[1].StatusText);
+            Assert.Equal("DownloadCompleted", read[1].StatusText);
+            read.AddToLog(when, 3, "", "AA", "");
+            Assert.True(read.AppendToLog(file));
+            var again = new BM_Log<LogEntry>(file);
+            again.ReadLog(null);
+            Assert.Equal(new[] { 1, 2, 3 }, again.Select(entry => entry.EventId));
 
             string bad = Path.Combine(_dir, "bad.xml");
             File.WriteAllText(bad, "<broken");
