@@ -78,7 +78,7 @@ namespace ColorReaderSDK
                 if (!await HandlePairedDevice().ConfigureAwait(false))
                     return Cleanup(false);
 
-                var connectable = _device.DeviceInformation.Properties.Keys.Contains("System.Devices.Aep.Bluetooth.Le.IsConnectable") && (bool)_device.DeviceInformation.Properties["System.Devices.Aep.Bluetooth.Le.IsConnectable"];
+                var connectable = _device.DeviceInformation.Properties.Keys.Contains("System.Devices.Aep.Bluetooth.Le.IsConnectable") && true.Equals(_device.DeviceInformation.Properties["System.Devices.Aep.Bluetooth.Le.IsConnectable"]);
                 var cacheMode = connectable == true ? BluetoothCacheMode.Uncached : BluetoothCacheMode.Cached;
                 var retVal = await GetDeviceServiceAsync(cacheMode).ConfigureAwait(false);
                 if (retVal.Item1 == false)
@@ -127,7 +127,7 @@ namespace ColorReaderSDK
             catch (Exception e)
             {
                 Debugger.PrintWithTimeStamp("StartAsync: " + e.Message);
-                return false;
+                return Cleanup(false);
             }
         }
 
@@ -186,8 +186,8 @@ namespace ColorReaderSDK
                         return new Tuple<bool, byte[]>(false, null);
                     }
                 }
-                await ResponseDataAvailableEvent.WaitAsync(new TimeSpan(0, 0, 0, 0, timeout)).ConfigureAwait(false);
-                return new Tuple<bool, byte[]>(true, ExtractDataFromBuffer());
+                bool responded = await ResponseDataAvailableEvent.WaitAsync(new TimeSpan(0, 0, 0, 0, timeout)).ConfigureAwait(false);
+                return new Tuple<bool, byte[]>(responded, ExtractDataFromBuffer());
 
             }
             catch (Exception e)
@@ -258,10 +258,10 @@ namespace ColorReaderSDK
         }
         private byte[] ExtractDataFromBuffer()
         {
-            byte[] buffer = _readBuffer.ToArray();
+            var buffer = new System.Collections.Generic.List<byte>();
             byte b;
-            while (_readBuffer.TryDequeue(out b));
-            return buffer;
+            while (_readBuffer.TryDequeue(out b)) buffer.Add(b);
+            return buffer.ToArray();
         }
         private async Task<Tuple<bool, GattDeviceService>> GetDeviceServiceAsync(BluetoothCacheMode cacheMode)
         {

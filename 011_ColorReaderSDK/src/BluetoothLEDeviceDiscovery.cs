@@ -81,7 +81,7 @@ namespace ColorReaderSDK
         }
         public void StopEnumeration()
         {
-            if (deviceWatcher.Status != DeviceWatcherStatus.Stopped)
+            if (deviceWatcher.Status == DeviceWatcherStatus.Started || deviceWatcher.Status == DeviceWatcherStatus.EnumerationCompleted)
             {
                 deviceWatcher.Stop();
             }

@@ -32,13 +32,14 @@ namespace ColorReaderSDK
             }
         }
         private BluetoothRadioManager() { }
-        public async Task<BluetoothRadioManager> Create()
+        public static async Task<BluetoothRadioManager> Create()
         {
             // Discovery runs only while no shared instance exists; later calls return the cached
             // one. If access is refused, the instance is still created but no radio is stored, so
             // IsAvailable stays false.
             if (_instance == null)
             {
+                var manager = new BluetoothRadioManager();
                 var accessStatus = await Radio.RequestAccessAsync();
                 if (accessStatus == RadioAccessStatus.Allowed)
                 {
@@ -49,12 +50,12 @@ namespace ColorReaderSDK
                         // of them gets the StateChanged handler.
                         if (radio.Kind == RadioKind.Bluetooth)
                         {
-                            _bluetooth = radio;
-                            radio.StateChanged += Radio_StateChanged;
+                            manager._bluetooth = radio;
+                            radio.StateChanged += manager.Radio_StateChanged;
                         }
                     }
                 }
-                _instance = new BluetoothRadioManager();
+                _instance = manager;
             }
             return _instance;
         }

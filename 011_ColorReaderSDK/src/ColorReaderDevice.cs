@@ -349,9 +349,9 @@ namespace ColorReaderSDK
         /// </summary>
         public void Dispose()
         {
-            // Same as Close(): stops the communicator, sets the status to Disconnected, resets the
-            // calibration status and suppresses finalization.
-            Close();
+            // Same as Disconnect(): stops the communicator, sets the status to Disconnected, resets
+            // the calibration status, suppresses finalization and ends a pending reconnect search.
+            Disconnect();
         }
 
         /// <summary>

@@ -86,8 +86,8 @@ namespace ColorReaderSDK
             }
             // A device counts as connectable if it is advertised as LE-connectable or already
             // connected. The flag is recomputed on every update, so it can change either way.
-            IsConnectable = (DeviceInfo.Properties.Keys.Contains("System.Devices.Aep.Bluetooth.Le.IsConnectable") && (Boolean)DeviceInfo.Properties["System.Devices.Aep.Bluetooth.Le.IsConnectable"]) ||
-                                (DeviceInfo.Properties.Keys.Contains("System.Devices.Aep.IsConnected") && (Boolean)DeviceInfo.Properties["System.Devices.Aep.IsConnected"]);
+            IsConnectable = (DeviceInfo.Properties.Keys.Contains("System.Devices.Aep.Bluetooth.Le.IsConnectable") && true.Equals(DeviceInfo.Properties["System.Devices.Aep.Bluetooth.Le.IsConnectable"])) ||
+                                (DeviceInfo.Properties.Keys.Contains("System.Devices.Aep.IsConnected") && true.Equals(DeviceInfo.Properties["System.Devices.Aep.IsConnected"]));
         }
         internal class RSSIComparer: IComparer
         {

@@ -30,6 +30,7 @@ namespace ColorReaderSDK
         {
             _discovery.EnumerationChanged += (sender, e) =>
             {
+                int deviceCount;
                 try
                 {
                     BluetoothLEDevicesLock.Wait();
@@ -44,12 +45,15 @@ namespace ColorReaderSDK
                         EnumeratedDevices.Add(new DeviceInfo(device.Name, device.DeviceId));
                     }
 
-                    _enumerationCallback?.Invoke(EnumeratedDevices.Count(), e.IsEnumerating);
+                    deviceCount = EnumeratedDevices.Count();
                 }
                 finally
                 {
                     BluetoothLEDevicesLock.Release();
                 }
+
+                // called outside the lock, so the callback can fetch the devices with GetEnumeratedDevices
+                _enumerationCallback?.Invoke(deviceCount, e.IsEnumerating);
             };
         }
 
@@ -409,13 +413,11 @@ namespace ColorReaderSDK
             return _colorReader != null ? _colorReader.IsSpectralCapable : false;
         }
 
-        [return: MarshalAs(UnmanagedType.I1)]
         public static int GetSpectralInstrumentMode()
         {
             return _colorReader != null ? _colorReader.SpectralInstrumentMode : 0;
         }
 
-        [return: MarshalAs(UnmanagedType.I1)]
         public static void SetSpectralInstrumentMode(int mode)
         {
             if(_colorReader != null)

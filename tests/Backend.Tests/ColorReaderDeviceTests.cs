@@ -168,6 +168,43 @@ namespace Backend.Tests
             reader.RestoreLink();
             Assert.False(reconnected.Wait(3000));
             Assert.Equal(eDeviceConnectionStatus.Disconnected, device.ConnectionStatus);
+
+            // so does Dispose
+            Assert.True(device.ConnectAsync().Result);
+            reader.DropLink();
+            device.Dispose();
+            var discovery = (BluetoothLEDeviceDiscovery)typeof(ColorReaderDevice).GetField("_discovery", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(device);
+            Assert.False(discovery.IsEnumerating);
+        }
+
+        [Fact]
+        public void A_reply_shorter_than_the_expected_length_fails_at_the_timeout()
+        {
+            Reader(SimulatedDeviceType.ColorReader);
+            var communicator = new BluetoothLECommunicator(new DeviceInfo("DC_ColorReader", Id));
+            Assert.True(communicator.StartAsync().Result);
+            byte[] identify = new CommandMaker(new CommandIdentify()).Command();
+            Assert.True(communicator.ExecuteCommandAsync(identify, 2 * 22 + 4, 2000).Result.Item1);
+            Assert.False(communicator.ExecuteCommandAsync(identify, 2 * 22 + 5, 300).Result.Item1);
+            communicator.Stop();
+        }
+
+        [Fact]
+        public void The_exported_enumeration_callback_can_fetch_the_devices_it_reports()
+        {
+            Reader(SimulatedDeviceType.ColorReaderPRO);
+            var done = new ManualResetEventSlim();
+            string name = null;
+            EnumerationChanged callback = (count, isEnumerating) =>
+            {
+                var devices = new[] { new EnumeratedDevice { DeviceName = new byte[32], DeviceId = new byte[128] } };
+                if (UnmanagedAccess.GetEnumeratedDevices(1, devices) == 1) name = System.Text.Encoding.ASCII.GetString(devices[0].DeviceName).TrimEnd('\0');
+                if (!isEnumerating) done.Set();
+            };
+            UnmanagedAccess.StartEnumeration(System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(callback));
+            Assert.True(done.Wait(10000));
+            Assert.Equal("DC_ColorReaderPRO", name);
+            GC.KeepAlive(callback);
         }
 
         [Fact]

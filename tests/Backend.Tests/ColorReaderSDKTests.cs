@@ -86,6 +86,22 @@ namespace Backend.Tests
             Assert.Equal(180f, Calculations.LABToColorimetricOutput(new LABData(50f, -20f, 0f, DateTime.UtcNow), eIlluminantObserver.D65_10Deg).h, 3);
         }
 
+        [Fact]
+        public void A_Set_that_meets_a_timed_out_waiter_before_it_leaves_is_not_lost()
+        {
+            var signal = new ColorReaderSDK.Helpers.AsyncAutoResetEvent(false);
+            var waiters = (System.Collections.Generic.LinkedList<System.Threading.Tasks.TaskCompletionSource<bool>>)typeof(ColorReaderSDK.Helpers.AsyncAutoResetEvent)
+                .GetField("waiters", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(signal);
+            System.Threading.Tasks.Task<bool> wait = signal.WaitAsync(TimeSpan.FromMilliseconds(200));
+            lock (waiters)
+            {
+                Assert.Single(waiters);
+                System.Threading.Thread.Sleep(800);   // the wait has timed out and waits for the lock
+                signal.Set();
+            }
+            Assert.True(wait.Result);
+        }
+
         internal static DANNCoefficients Dann(DateTime when)
         {
             float[,] iw = new float[20, 3], lw = new float[3, 20];

@@ -74,9 +74,9 @@ namespace ColorReaderSDK.Helpers
             try
             {
                 Monitor.Enter(obj, ref obitem);
-                // The timed-out waiter is dropped, so a later Set releases a live waiter instead.
-                this.waiters.Remove(tcs);
-                result = false;
+                // The timed-out waiter is dropped, so a later Set releases a live waiter instead;
+                // if a Set already took it off the list, that signal is its own and it returns true.
+                result = !this.waiters.Remove(tcs);
             }
             finally
             {
