@@ -130,13 +130,13 @@ namespace Backend.Tests
         private class Run { public float L, C, h; public int X, Y, Length; }
         private class Obj { public string Name; public int XOffset, YOffset; public float[] Curve, Lch, Bounds; public uint ColorCount, PixelCount, RunCount; public List<Run> Runs = new List<Run>(); }
 
-        private static List<Obj> ReadLch(string file, out string imageName)
+        private static List<Obj> ReadLch(string file, out string imageName, out uint startX)
         {
             var r = new Reader(File.ReadAllBytes(file));
             Assert.Equal(0x00035DFBu, r.U32());
             Assert.Equal(7.0f, r.F32());
             imageName = r.Str();
-            r.U16(); int count = r.U16(); r.U16(); r.U16(); r.U16(); r.U32(); r.U32();
+            r.U16(); int count = r.U16(); r.U16(); r.U16(); r.U16(); startX = r.U32(); r.U32();
             var objects = new List<Obj>();
             for (int o = 0; o < count; o++)
             {
@@ -178,7 +178,8 @@ namespace Backend.Tests
             Assert.Equal(new[] { "RegionA-65.lch", "RegionB-65.lch" }, Directory.GetFiles(job, "*.lch").Select(Path.GetFileName).OrderBy(n => n));
 
             string imageName;
-            List<Obj> objects = ReadLch(Path.Combine(job, "RegionA-65.lch"), out imageName);
+            uint startX;
+            List<Obj> objects = ReadLch(Path.Combine(job, "RegionA-65.lch"), out imageName, out startX);
             Assert.Equal("RegionA", imageName);
             Assert.Equal(new[] { "RegionA", "RegionB", "RegionA" }, objects.Select(o => o.Name));
             Obj a = objects[0];
@@ -211,6 +212,45 @@ namespace Backend.Tests
                 Assert.Equal(pixel.Item3[2] - curve[2], run.h, 2);
             }
             Assert.DoesNotContain(a.Runs, r => r.X == 1 && r.Y == 0);
+
+            // offsets are relative to the image's start, the leftmost object
+            Mask(Path.Combine(job, "RegionB.png"), x => x == 4);
+            Assert.True(new ImageGenerator(_dir, "regions.csv", "sampleXYZ.txt").Generate());
+            objects = ReadLch(Path.Combine(job, "RegionA-65.lch"), out imageName, out startX);
+            Assert.Equal(1u, startX);
+            Assert.Equal(new[] { 0, 3, 0 }, objects.Select(o => o.XOffset));
+
+            // a region with no pixels is an object without runs
+            Mask(Path.Combine(job, "RegionB.png"), x => false);
+            Assert.True(new ImageGenerator(_dir, "regions.csv", "sampleXYZ.txt").Generate());
+            objects = ReadLch(Path.Combine(job, "RegionA-65.lch"), out imageName, out startX);
+            Assert.Equal(new[] { "RegionA", "RegionB", "RegionA" }, objects.Select(o => o.Name));
+            Assert.Empty(objects[1].Runs);
+            Assert.Equal(7, objects[2].Runs.Count);
+        }
+
+        [Fact]
+        public void A_color_map_sorts_by_hue_with_empty_slots_last_and_an_image_copy_keeps_its_objects()
+        {
+            var map = new Selvera.Destiny.LchConversion.Map.ColorMap(6, 2, 3);
+            map.AddPixel(new Lch { L = 50, C = 10, h = 0.3f }, 0, 0);
+            map.AddPixel(new Lch { L = 50, C = 10, h = 0.2f }, 0, 2);
+            map.AddPixel(new Lch { L = 50, C = 10, h = 0.1f }, 1, 1);
+            map.Sort();
+            Assert.Equal(new float?[] { 0.1f, 0.2f, 0.3f, null, null, null }, map.Pixels.Select(p => p == null ? (float?)null : p.LCh.h));
+
+            LchImage image = LchImage.Create("image");
+            foreach (string name in new[] { "first", "second", "third" })
+            {
+                var objectMap = new Selvera.Destiny.LchConversion.Map.ColorMap(1, 1, 1);
+                objectMap.AddPixel(new Lch { L = 50, C = 10, h = 10 }, 0, 0);
+                image.InstallObject(LchObject.Create(objectMap, name, 1, 1));
+            }
+            LchImage copy = image.Copy();
+            Assert.Equal(3, copy.Header.ObjectCount);
+            Assert.Equal(image.Header.NextObjectId, copy.Header.NextObjectId);
+            Assert.Equal(image.Objects.Select(o => o.Header.ObjectId), copy.Objects.Select(o => o.Header.ObjectId));
+            Assert.Equal(image.Objects.Select(o => o.Header.ObjectName.Value), copy.Objects.Select(o => o.Header.ObjectName.Value));
         }
 
         [Fact]

@@ -109,8 +109,9 @@ namespace Selvera.Destiny.LchConversion.Map
 		// Pixels are sorted by hue first, then chroma, lightness and position.
 		private int ComparePixels(ColorMapPixel a, ColorMapPixel b)
 		{
+			// Empty slots sort last.
 			if (a == null || b == null)
-				return 0;
+				return a == b ? 0 : (a == null ? 1 : -1);
 
 			if (a.LCh.h > b.LCh.h)
 				return 1;

@@ -24,8 +24,11 @@ namespace Selvera.Destiny.LchConversion.Serializables
       {
         Header = Header.Copy()
       };
+      image.Header.ObjectCount = 0;
+      image.Header.NextObjectId -= Header.ObjectCount;
 
-      foreach (var obj in Objects) {
+      // the stack enumerates the last installed object first
+      foreach (var obj in Objects.Reverse()) {
         image.InstallObject(obj.Copy());
       }
       return image;
@@ -95,6 +98,8 @@ namespace Selvera.Destiny.LchConversion.Serializables
 			// Adjust the ImageHeader.
 			_currentMinX = Math.Min(_currentMinX, obj.Header.XOffset);
 			_currentMinY = Math.Min(_currentMinY, obj.Header.YOffset);
+			Header.StartX = _currentMinX;
+			Header.StartY = _currentMinY;
 
 			Header.ImageWidth = Math.Max(Header.ImageWidth, (UInt16)(obj.Header.Width + obj.Header.XOffset - _currentMinX));
 			Header.ImageHeight = Math.Max(Header.ImageHeight, (UInt16)(obj.Header.Height + obj.Header.YOffset - _currentMinY));

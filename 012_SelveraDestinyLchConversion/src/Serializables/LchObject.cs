@@ -79,7 +79,7 @@ namespace Selvera.Destiny.LchConversion.Serializables
 			var minHue = 0.0f;
 			var maxHue = 0.0f;
 
-			var msecsSinceMidnight = DateTime.Now.Ticks;
+			var msecsSinceMidnight = (long)DateTime.Now.TimeOfDay.TotalMilliseconds;
 			var timeOfLastCalibration = (uint)msecsSinceMidnight;
 			var machineOfLastCalibration = 0;
 
@@ -184,8 +184,10 @@ namespace Selvera.Destiny.LchConversion.Serializables
 		private void InstallColors(ColorMap map)
 		{
 			#region No pixels means there are NO colors to map.
-			if (map.Pixels.Length < 1)
+			if (map.Pixels.Length < 1) {
+        Hues = new LchObjectHue[0];   // still written, as a header with no hues
         return;
+      }
 			#endregion
 
 			#region OK -- lets bake the pipo objects
