@@ -77,7 +77,8 @@ namespace JALRERIX.TaskScheduler.Net
             }
             catch (Exception ex)
             {
-                LogEvent(ex);
+                // an event log that cannot be written must not keep the error from being shown
+                try { LogEvent(ex); } catch (Exception) { }
                 if (!_silent)
                 {
                     var err = new StringBuilder();

@@ -16,7 +16,7 @@ namespace Backend.Tests
         public TaskSchedulerNetTests() { Directory.CreateDirectory(_dir); }
         public void Dispose() { Directory.Delete(_dir, true); }
 
-        private void Run(params string[] args)
+        private int Run(params string[] args)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "JALRERIX.TaskScheduler.Net.exe");
             var info = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
@@ -26,6 +26,7 @@ namespace Backend.Tests
             using (Process p = Process.Start(info))
             {
                 Assert.True(p.WaitForExit(60000));
+                return p.ExitCode;
             }
         }
 
@@ -72,6 +73,11 @@ namespace Backend.Tests
             Assert.False(Directory.Exists(Store));
             string log = string.Concat(Directory.GetFiles(Path.Combine(_dir, "events"), "*.log", SearchOption.AllDirectories).Select(File.ReadAllText));
             Assert.Contains("JALRERIX.TaskScheduler.Net Error: System.Xml.XmlException", log);
+
+            // an event log that cannot be written does not crash the program
+            Directory.Delete(Path.Combine(_dir, "events"), true);
+            File.WriteAllText(Path.Combine(_dir, "events"), "");
+            Assert.Equal(0, Run("/taskdef:" + bad, "/silent"));
         }
     }
 }
