@@ -60,6 +60,7 @@ namespace JALRERIX.Update.Agent.Refresh
                         P.StartInfo.Arguments = args[2];
                         P.Start();
                     }
+                    else if (restartAgent == true && BM_WinService.IsServiceRunning("BMUpdateAgent") == false) BM_WinService.StartService("BMUpdateAgent");
                 }
                 finally
                 {
