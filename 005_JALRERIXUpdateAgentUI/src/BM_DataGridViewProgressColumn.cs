@@ -66,7 +66,8 @@ namespace JALRERIX.Update.Agent.UI
 
       // The bar is inset 2 pixels on each side. At 0.45 in a 100-pixel cell, its width is 45 − 4 =
       // 41 pixels.
-      g.FillRectangle(new SolidBrush(Color.FromArgb(163, 189, 242)),
+      using (Brush barBrush = new SolidBrush(Color.FromArgb(163, 189, 242)))
+      g.FillRectangle(barBrush,
       cellBounds.X + 2,
                  cellBounds.Y + 2,
                  Convert.ToInt32((float)(fv * cellBounds.Width - 4)),
@@ -75,8 +76,9 @@ namespace JALRERIX.Update.Agent.UI
       //判斷當前DataGridViewRow索引是否等於當前列選擇行號，是的話 反白為 cellStyle.SelectionForeColor
       if (this.DataGridView.CurrentRow != null && this.DataGridView.CurrentRow.Index == rowIndex)
       {
+        using (Brush selectionBrush = new SolidBrush(cellStyle.SelectionForeColor))
         g.DrawString(v.ToString() + "%",
-                   cellStyle.Font, new SolidBrush(cellStyle.SelectionForeColor),
+                   cellStyle.Font, selectionBrush,
                    startX,
                    cellBounds.Y + 2);
       }
@@ -88,6 +90,8 @@ namespace JALRERIX.Update.Agent.UI
                   cellBounds.Y + 2);
       }
 
+      cellBackground.Dispose();
+      ForeBrush.Dispose();
     }
   }
 }
