@@ -100,6 +100,7 @@ namespace JALRERIX.COLORx.Transactions
             try
             {
                 ctgTable = _dalTransaction.GetTransactions();
+                Clear(); // an empty fetch leaves no earlier transactions to queue again
 
                 if (ctgTable.Rows.Count > 0)
                 {
@@ -128,6 +129,7 @@ namespace JALRERIX.COLORx.Transactions
                     throw new Exception("End Date must be greater than or equal to Start Date");
                 }
                 ctgTable = _dalTransaction.GetTransactions(startDate, endDate);
+                Clear(); // an empty fetch leaves no earlier transactions to queue again
 
                 if (ctgTable.Rows.Count > 0)
                 {
