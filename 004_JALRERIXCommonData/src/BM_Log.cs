@@ -1,8 +1,8 @@
 /*
  * Keeps an in-memory list of log entries of a caller-chosen BM_LogItem subtype and persists it as
  * XML. Entries are built and appended through AddToLog, then AppendToLog passes the entries not yet
- * in a file and ReadLog the whole collection, with a file path, to BM_XML. The path given to the constructor is the fallback whenever
- * those two methods receive a null or empty name.
+ * in a file and ReadLog the whole collection, with a file path, to BM_XML. The path given to the
+ * constructor is the fallback whenever those two methods receive a null or empty name.
  */
 using System;
 using System.Collections.Generic;
