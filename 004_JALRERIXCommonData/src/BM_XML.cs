@@ -44,7 +44,7 @@ namespace JALRERIX.Common.Data
                 // add the object to the datarow
                 BM_Data.CreateDataRow<T>(objectToWrite, dataTable);
                 // export to file
-                this.WriteXML(fileName, (DataTable)dataTable);
+                this.WriteXML(fileName, dataTable);
             }
         } // END: WriteXML<T>
 
@@ -69,7 +69,7 @@ namespace JALRERIX.Common.Data
                     BM_Data.CreateDataRow<T>(collectionToWrite[i], dataTable);
                 }
                 // export to file
-                this.WriteXML(fileName, (DataTable)dataTable);
+                this.WriteXML(fileName, dataTable);
             }
         } // END: WriteXML<T>
 
@@ -97,7 +97,7 @@ namespace JALRERIX.Common.Data
                 // add the object to the datarow
                 BM_Data.CreateDataRow<T>(objectToWrite, dataTable);
                 // export to file
-                this.WriteXML(fileName, (DataTable)dataTable);
+                this.WriteXML(fileName, dataTable);
             }
         } // END: AppendXML<T>
 
@@ -128,7 +128,7 @@ namespace JALRERIX.Common.Data
                     BM_Data.CreateDataRow<T>(collectionToWrite[i], dataTable);
                 }
                 // export to file
-                this.WriteXML(fileName, (DataTable)dataTable);
+                this.WriteXML(fileName, dataTable);
             }
         } // END: AppendXML<T>
 
