@@ -52,8 +52,6 @@ namespace JALRERIX.Update.Agent.UI
       int v = value is int ? (int)value : 0;
       float fv = (float)(v / 100.0);
 
-      SolidBrush cellBackground = new SolidBrush(cellStyle.BackColor);
-
       Brush ForeBrush = new SolidBrush(cellStyle.ForeColor);
       //paint之前先把要paint的DataGridViewPaintParts過濾到只有使用Value Type繪製背景需要的背景內容
       base.Paint(g, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts & ~DataGridViewPaintParts.ContentForeground);
@@ -70,7 +68,7 @@ namespace JALRERIX.Update.Agent.UI
       g.FillRectangle(barBrush,
       cellBounds.X + 2,
                  cellBounds.Y + 2,
-                 Convert.ToInt32((float)(fv * cellBounds.Width - 4)),
+                 Convert.ToInt32(fv * cellBounds.Width - 4),
                      cellBounds.Height - 4);
 
       //判斷當前DataGridViewRow索引是否等於當前列選擇行號，是的話 反白為 cellStyle.SelectionForeColor
@@ -90,7 +88,6 @@ namespace JALRERIX.Update.Agent.UI
                   cellBounds.Y + 2);
       }
 
-      cellBackground.Dispose();
       ForeBrush.Dispose();
     }
   }
