@@ -64,7 +64,7 @@ namespace JALRERIX.TaskScheduler.Net
 
                             var items = args.Where(item => string.Compare(item, 0, _key, 0, _key.Length, true) == 0).ToArray();
 
-                            if (items.Count() > 0) action.Path = items[0].ToString().Substring(_key.Length);
+                            if (items.Count() > 0) action.Path = items[0].Substring(_key.Length);
                         }
                     }
 
