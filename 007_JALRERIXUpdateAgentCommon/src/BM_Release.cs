@@ -43,7 +43,7 @@ namespace JALRERIX.Update.Agent.Common
 		}
 		#endregion
 
-		#region earlier instantiated private variables
+		#region Private variables
 
 		/// <summary>
 		/// Every field starts as an empty string, so getters return non-null text until a caller
@@ -62,7 +62,7 @@ namespace JALRERIX.Update.Agent.Common
 		private string _releaseHelpLink = "";
 		#endregion
 
-		#region earlier instantiated public fields
+		#region Public properties
 
  
 		public string ReleaseName
@@ -128,7 +128,7 @@ namespace JALRERIX.Update.Agent.Common
 		}
 		#endregion
 
-		#region earlier instantiated constructors
+		#region Constructors
 
 
 

@@ -116,8 +116,6 @@ namespace JALRERIX.Update.Agent.Common
 
                 BM_XML xml = new BM_XML();
 
-                DataTable tableNull = new DataTable();
-
                 xml.ReadXML<BM_ReleaseItem>(fileName, this);
 
                 result = true;
