@@ -12,7 +12,7 @@ namespace JALRERIX.Update.Agent.Refresh
         {
             if (args.Count() == 3)
             {
-                Cursor myCurser = Cursor.Current;
+                Cursor myCursor = Cursor.Current;
                 Cursor.Current = Cursors.WaitCursor;
                 Cursor.Show();
                 try
@@ -64,7 +64,7 @@ namespace JALRERIX.Update.Agent.Refresh
                 }
                 finally
                 {
-                    Cursor.Current = myCurser;
+                    Cursor.Current = myCursor;
                 }
             }
         }
