@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>JALRERIX.Update.Agent.UI (005 + 009), under Xvfb.</summary>
+    /// <summary>JALRERIX.Update.Agent.UI, under Xvfb.</summary>
     public class UpdateAgentUITests
     {
         [Fact]
