@@ -78,7 +78,7 @@ namespace ColorReaderSDK
                 return Tuple.Create<bool, ANNSmoothingNeeded>(false, null);
             }
 
-            var byteChecksum = (byte)input[4160];
+            var byteChecksum = input[4160];
             //have to convert to int or the sum overflows
             var calcedChecksum = input.Take(4160).Select(x => (int)x).Sum(); //doesn't work on byte
             if (byteChecksum != (byte)calcedChecksum)

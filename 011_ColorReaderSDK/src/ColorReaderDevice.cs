@@ -1096,7 +1096,7 @@ namespace ColorReaderSDK
             while(counter < chuncks)
             {
                 var measureResult = await CommandResponseHandler.SendCommandAsync(_communicator, 5000, CommandResponseHandler.BuildCommandResponseBuilder(
-                                ReadDANNCoefficientsCommandResponse.Create((byte)counter)));
+                                ReadDANNCoefficientsCommandResponse.Create(counter)));
 
                 if (measureResult.Succeeded)
                 {

@@ -20,7 +20,7 @@ namespace ColorReaderSDK
 
     {
 
-        const byte DT_MSGID_CP_SENSOR = (byte)0x0c3;
+        const byte DT_MSGID_CP_SENSOR = 0x0c3;
 
 
 
@@ -179,7 +179,7 @@ namespace ColorReaderSDK
 
     {
 
-        const byte DT_MSGID_CP_ACK = (byte)0x0c4;
+        const byte DT_MSGID_CP_ACK = 0x0c4;
 
 
 
@@ -523,9 +523,9 @@ namespace ColorReaderSDK
 
             {
 
-                uint DataPnts = (uint)s[8];
+                uint DataPnts = s[8];
 
-                float Temperature = (float)((0.7604 - (float)DataPnts * 2.048 / 1024) / 0.002046) - 40;
+                float Temperature = (float)((0.7604 - DataPnts * 2.048 / 1024) / 0.002046) - 40;
 
                 return Temperature;
 

@@ -20,7 +20,7 @@ namespace ColorReaderSDK
             for (int i = 0; i < 3; i++)
             {
                 // We then normalize the L, a, or b value we currently have in the input array based on the training values that were set
-                result[i] = (float)((ymax - ymin) * (input[i] - MinTraining[i]) / (MaxTraining[i] - MinTraining[i]) + ymin);
+                result[i] = (ymax - ymin) * (input[i] - MinTraining[i]) / (MaxTraining[i] - MinTraining[i]) + ymin;
             }
 
             // Finally we return the result
@@ -37,7 +37,7 @@ namespace ColorReaderSDK
             for (int i = 0; i < 3; i++)
             {
                 // We then denormalize the L, a, or b value we currently have in the input array based on the target values that were set
-                result[i] = (float)((MaxTarget[i] - MinTarget[i]) * (input[i] - ymin) / (ymax - ymin) + MinTarget[i]);
+                result[i] = (MaxTarget[i] - MinTarget[i]) * (input[i] - ymin) / (ymax - ymin) + MinTarget[i];
             }
 
             // Finally we return the result
@@ -66,7 +66,7 @@ namespace ColorReaderSDK
 
             for (int i = 0; i < 3; i++)
             {
-                output[i] = (float)B2[i];
+                output[i] = B2[i];
                 for (int j = 0; j < 20; j++)
                 {
                     output[i] += hiddenLayers[i, j] * input[j];

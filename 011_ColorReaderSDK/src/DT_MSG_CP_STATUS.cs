@@ -134,10 +134,10 @@ namespace ColorReaderSDK
 			led_state_ms = input[index++];
 			led_state_ls = input[index++];
 			gain_id = new byte[DT_MSGDF_CP_NUM_SENSORS];
-			Array.Copy(input, index, gain_id, 0, (int)DT_MSGDF_CP_NUM_SENSORS);
+			Array.Copy(input, index, gain_id, 0, DT_MSGDF_CP_NUM_SENSORS);
 			index += 3;
 			led_intensities = new byte[DT_MSGDF_CP_NUM_LEDS];
-			Array.Copy(input, index, led_intensities, 0, (int)DT_MSGDF_CP_NUM_LEDS);
+			Array.Copy(input, index, led_intensities, 0, DT_MSGDF_CP_NUM_LEDS);
 		}
 		#endregion
 	}

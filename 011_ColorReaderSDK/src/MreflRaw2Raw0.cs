@@ -17,7 +17,7 @@ namespace ColorReaderSDK
         internal MreflRaw2Raw0(Single[,] matrix)
         {
             this.Matrix = matrix;
-            this.Checksum = (Byte)0;
+            this.Checksum = 0;
             Checksum = (Byte)this.Serialize().Select(x => (Int32)x).Sum();
         }
 

@@ -32,7 +32,7 @@ namespace ColorReaderSDK
             this.B2 = b2;
             this.MaxTarget = maxTarget;
             this.MinTarget = minTarget;
-            this.Checksum = (Byte)0;
+            this.Checksum = 0;
             Checksum = (Byte)this.Serialize().Select(x => (Int32)x).Sum();
         }
 

@@ -43,7 +43,7 @@ namespace ColorReaderSDK
             msgid = CP_MSGID_DT_READ_BYTES;
             read_index_msb = (byte)(index256ByteChunk >> 8);
             read_index_lsb = (byte)(index256ByteChunk & 0xff);
-            num_bytes_msb = (byte)(1);
+            num_bytes_msb = 1;
             num_bytes_lsb = 0;
             _data = new byte[] { msgid, read_index_msb, read_index_lsb, num_bytes_msb, num_bytes_lsb };
             _checksum = (ushort)_data.Select(x => (int)x).Aggregate((x, y) => x + y);

@@ -4,7 +4,7 @@ namespace ColorReaderSDK
     {
         public static float FromCaran(this ushort T)
         {
-            return (float)((0.7604 - (float)T * 2.048 / 1024) / 0.002046) - 40;
+            return (float)((0.7604 - T * 2.048 / 1024) / 0.002046) - 40;
         }
     }
 }

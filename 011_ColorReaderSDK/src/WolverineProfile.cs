@@ -45,7 +45,7 @@ namespace ColorReaderSDK
                 return Tuple.Create<bool, WolverineProfile>(false, null);
             }
 
-            var byteChecksum = (byte)input[WolverineProfile.SizeOfMe - 1];
+            var byteChecksum = input[WolverineProfile.SizeOfMe - 1];
             //have to convert to int or the sum overflows
             var calcedChecksum = input.Take(WolverineProfile.SizeOfMe - 1).Select(x => (int)x).Sum(); //doesn't work on byte
             if (byteChecksum != (byte)calcedChecksum)
