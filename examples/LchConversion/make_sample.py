@@ -3,7 +3,7 @@
 import math, os, re, struct, zlib
 here = os.path.dirname(os.path.abspath(__file__))
 out = os.path.join(here, 'sample', 'sample1')
-src = open(os.path.join(here, '..', '..', '011_ColorReaderSDK', 'src', 'IlluminantManager.cs')).read()
+src = open(os.path.join(here, '..', '..', 'ColorReaderSDK', 'src', 'IlluminantManager.cs')).read()
 def table(name):
     return [float(v) for v in re.findall(r'[\d.]+', re.search(name + r' = \{(.*?)\};', src, re.S).group(1))]
 spd, obs = table('D65'), table('Observer10')
