@@ -101,14 +101,14 @@ namespace Selvera.Destiny.LchConversion
 
         /// <summary>
         /// Generates one object per region read in ReadMaskFile, using the sample xyz matlab
-        ///   files that belong to path_ and the given illuminant and observer.
+        ///   files that belong to samplePath and the given illuminant and observer.
         /// </summary>
         /// <param name="sr"></param>
         /// <param name="illuminant"></param>
         /// <param name="observer"></param>
-        /// <param name="path_"></param>
+        /// <param name="samplePath"></param>
         /// <returns></returns>
-        public LchObject[] GenerateObjects(StreamReader sr, int illuminant, int observer, string path_)
+        public LchObject[] GenerateObjects(StreamReader sr, int illuminant, int observer, string samplePath)
         {
             float[,] sampleX = null;
             float[,] sampleY = null;
@@ -138,20 +138,20 @@ namespace Selvera.Destiny.LchConversion
 
             // Extract files from sample xyz matlab file.  Expects that X, Y, and Z are implied in path with
             // that naming convention.
-            path_ = path_.Remove(path_.Length - 4);
-            string temp = path_ + "_X.mat";
+            samplePath = samplePath.Remove(samplePath.Length - 4);
+            string temp = samplePath + "_X.mat";
             using (MatReader reader = new MatReader(File.ReadAllBytes(temp), false, false))
             {
                 sampleX = reader.Read<float[,]>("sampleXYZ_X");
             }
 
-            temp = path_ + "_Y.mat";
+            temp = samplePath + "_Y.mat";
             using (MatReader reader = new MatReader(File.ReadAllBytes(temp), false, false))
             {
                 sampleY = reader.Read<float[,]>("sampleXYZ_Y");
             }
 
-            temp = path_ + "_Z.mat";
+            temp = samplePath + "_Z.mat";
             using (MatReader reader = new MatReader(File.ReadAllBytes(temp), false, false))
             {
                 sampleZ = reader.Read<float[,]>("sampleXYZ_Z");

@@ -48,8 +48,6 @@ namespace Selvera.Destiny.LchConversion
 
         private static Assembly MyResolveEventHandler(object sender, ResolveEventArgs args)
         {
-            Assembly parentAssembly = args.RequestingAssembly; // note: could be null
-
             Assembly current = Assembly.GetExecutingAssembly();
 
             string assemblyName = args.Name;
@@ -88,7 +86,7 @@ namespace Selvera.Destiny.LchConversion
                     _targetRootPath = Path.Combine(targetRootPath, Path.GetFileName(directory));
 
                     success = false;
-                    Generate_();
+                    GenerateFolder();
 
                     if (!success)
                     {
@@ -104,7 +102,7 @@ namespace Selvera.Destiny.LchConversion
             return success;
         }
             
-        private bool Generate_()
+        private bool GenerateFolder()
         {
             success = false;
 
@@ -117,13 +115,13 @@ namespace Selvera.Destiny.LchConversion
 
             ResolveEventHandler eventHandler = new ResolveEventHandler(MyResolveEventHandler);
             AppDomain.CurrentDomain.AssemblyResolve += eventHandler;
-            Generate__(null);
+            GenerateImages(null);
             AppDomain.CurrentDomain.AssemblyResolve -= eventHandler;
 
             return success;
         }
 
-        private void Generate__(object status)
+        private void GenerateImages(object status)
         {
             try
             {
@@ -209,10 +207,10 @@ namespace Selvera.Destiny.LchConversion
                             y_offset = (ushort)(lchImages[0].Header.ImageHeight + 50);
                         }
 
-                        var obj_ = _objects[i].Copy();
-                        obj_.Header.YOffset += y_offset;
+                        var sampleObject = _objects[i].Copy();
+                        sampleObject.Header.YOffset += y_offset;
 
-                        lchImages[cnt].InstallObject(obj_);
+                        lchImages[cnt].InstallObject(sampleObject);
 
                         using (FileStream fs = new FileStream(Path.Combine(_targetRootPath, _regions[i].Name + "-" + illumiantId.ToString() + ".lch"), FileMode.Create))
                         {
