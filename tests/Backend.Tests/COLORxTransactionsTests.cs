@@ -69,7 +69,7 @@ namespace Backend.Tests
         }
     }
 
-    /// <summary>JALRERIX.COLORx.Transactions (003) with the DAL assemblies (014, 015) and the COLORx items (001, 002).</summary>
+    /// <summary>JALRERIX.COLORx.Transactions with the DAL assemblies and the COLORx items.</summary>
     public class COLORxTransactionsTests
     {
         private static readonly FieldInfo DalField = typeof(BM_TransactionList).GetField("_dalTransaction", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>ColorReaderSDK (011) end to end: ColorReaderDevice over the WinRT stand-in and its simulated colour reader.</summary>
+    /// <summary>ColorReaderSDK end to end: ColorReaderDevice over the WinRT stand-in and its simulated colour reader.</summary>
     public class ColorReaderDeviceTests
     {
         private const string Id = "BluetoothLE#sim-test";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>ColorReaderSDK (011): framing, date codec, colour maths and DANN coefficients through the library's own code.</summary>
+    /// <summary>ColorReaderSDK: framing, date codec, colour maths and DANN coefficients through the library's own code.</summary>
     public class ColorReaderSDKTests
     {
         [Fact]

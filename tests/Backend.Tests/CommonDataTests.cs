@@ -37,7 +37,7 @@ namespace Backend.Tests
 
     public class LogEntry : BM_LogItem { }
 
-    /// <summary>JALRERIX.Common.Data (004): mapping, BM_Data, BM_XML, BM_Log, comparer, enum text, binding converters.</summary>
+    /// <summary>JALRERIX.Common.Data: mapping, BM_Data, BM_XML, BM_Log, comparer, enum text, binding converters.</summary>
     public class CommonDataTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "bm_data_" + Guid.NewGuid().ToString("N"));

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Selvera.Destiny.LchConversion (012): Generate on a tiny input, the ColorMath chain.</summary>
+    /// <summary>Selvera.Destiny.LchConversion: Generate on a tiny input, the ColorMath chain.</summary>
     public class LchConversionTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "lch_" + Guid.NewGuid().ToString("N"));

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>DestinyLocalization (010): Interface.SetCulture / GetString over the culture resources.</summary>
+    /// <summary>DestinyLocalization: Interface.SetCulture / GetString over the culture resources.</summary>
     public class LocalizationTests
     {
         private static readonly string[] Ids = typeof(DestinyLocalization.DestinyLocalization.LanguageStrings).GetProperties()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>BM_Base_DAL_ODBC (004) against the PostgreSQL that .ci/run starts, named BackendTestOdbc in App.config.</summary>
+    /// <summary>BM_Base_DAL_ODBC against the PostgreSQL that .ci/run starts, named BackendTestOdbc in App.config.</summary>
     public class OdbcDalTests
     {
         private const string Conn = "BackendTestOdbc";

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>JALRERIX.TaskScheduler.Net (006), run as a program on the Task Scheduler stand-in with a temporary store.</summary>
+    /// <summary>JALRERIX.TaskScheduler.Net, run as a program on the Task Scheduler stand-in with a temporary store.</summary>
     public class TaskSchedulerNetTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "bm_tasks_" + Guid.NewGuid().ToString("N"));

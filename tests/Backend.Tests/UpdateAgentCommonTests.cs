@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>JALRERIX.Update.Agent.Common (007): the release list and its items.</summary>
+    /// <summary>JALRERIX.Update.Agent.Common: the release list and its items.</summary>
     public class UpdateAgentCommonTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "bm_release_" + Guid.NewGuid().ToString("N"));

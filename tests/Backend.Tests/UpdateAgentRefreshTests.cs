@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>JALRERIX.Update.Agent.Refresh (008), run as a program on the service control manager and MsiExec stand-ins.</summary>
+    /// <summary>JALRERIX.Update.Agent.Refresh, run as a program on the service control manager and MsiExec stand-ins.</summary>
     public class UpdateAgentRefreshTests : IDisposable
     {
         private const string OldProduct = "{581D80EB-5ADF-4648-8AC0-43604DAE5EBE}";
