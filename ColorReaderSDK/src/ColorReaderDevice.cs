@@ -969,7 +969,7 @@ namespace ColorReaderSDK
 
             // The partial header is read at index 256. NumberOfFandecks headers of
             // FandeckHeaderSize bytes each follow right after it.
-            var aggregateHeaderResult = await ReadFandeckStorageByIndexAsync(256u, AggregatedPartialHeader.SizeOfMe);
+            var aggregateHeaderResult = await ReadFandeckStorageByIndexAsync(KDTREEStorageConstants.HeaderStartAddress, AggregatedPartialHeader.SizeOfMe);
             if (!aggregateHeaderResult.Item1)
             {
                 return new Tuple<bool, byte[], AggregateCompleteHeader>(false, null, new AggregateCompleteHeader());
@@ -985,7 +985,7 @@ namespace ColorReaderSDK
 
             List<byte[]> output = new List<byte[]>();
 
-            int fandeckHeaderOffset = 256 + AggregatedPartialHeader.SizeOfMe;
+            int fandeckHeaderOffset = KDTREEStorageConstants.HeaderStartAddress + AggregatedPartialHeader.SizeOfMe;
 
             for (int i = 0; i < partialHeader.NumberOfFandecks; i++)
             {
@@ -1028,7 +1028,7 @@ namespace ColorReaderSDK
 
             // Records are 32 bytes each, starting at flash index 1024, so record 3 is at 1024 + 32
             // × 3 = 1120. The index is widened to UInt32 before the multiplication.
-            var headerResult = await ReadFandeckStorageByIndexAsync(1024u + (UInt32)KDTreeRecord.SizeOfMe * (UInt32)recordIndex, KDTreeRecord.SizeOfMe);
+            var headerResult = await ReadFandeckStorageByIndexAsync(KDTREEStorageConstants.RecordStartAddress + (UInt32)KDTreeRecord.SizeOfMe * (UInt32)recordIndex, KDTreeRecord.SizeOfMe);
             if (!headerResult.Item1)
             {
                 return new Tuple<bool, KDTreeRecord>(false, new KDTreeRecord());
