@@ -17,8 +17,8 @@ namespace ColorReaderSDK
         {
             return new List<byte>()
                 .Append(CommandConstants.MessageStart)
-                .AppendAll(new List<List<byte>>(_msg.Data.Select(x => new List<byte>() { (byte)(((x & 0xF0) >> 4) + 0x30), (byte)((x & 0xF) + 0x30) })).Aggregate((a, b) => a.AppendAll(b)))
-                .AppendAll(new List<byte>() { (byte)(((_msg.Checksum & 0xF0) >> 4) + 0x30), (byte)((_msg.Checksum & 0xF) + 0x30) })
+                .AppendAll(new List<List<byte>>(_msg.Data.Select(x => new List<byte>() { (byte)(((x & 0xF0) >> 4) + CommandConstants.MessageAdder), (byte)((x & 0xF) + CommandConstants.MessageAdder) })).Aggregate((a, b) => a.AppendAll(b)))
+                .AppendAll(new List<byte>() { (byte)(((_msg.Checksum & 0xF0) >> 4) + CommandConstants.MessageAdder), (byte)((_msg.Checksum & 0xF) + CommandConstants.MessageAdder) })
                 .Append(CommandConstants.MessageEnd)
                 .ToArray();
         }

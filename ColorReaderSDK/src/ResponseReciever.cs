@@ -49,13 +49,13 @@ namespace ColorReaderSDK
 
                 // Some casting magic formulas for converting asciihex to binary
                 int j = 1 + i * 2;
-                stripped[i] = (byte)(((response[j] - 48) << 4) | (response[j + 1] - 48));
+                stripped[i] = (byte)(((response[j] - CommandConstants.MessageAdder) << 4) | (response[j + 1] - CommandConstants.MessageAdder));
                 checksum += stripped[i];
             }
 
             //Means are hex ascii in th file. so take them out so we can convert per the format.
             byte[] recieved_checksum_hex = new byte[] { response[response.Length - 1 - 2], response[response.Length - 1 - 1] };
-            byte[] calculated_checksum_hex = new byte[] { (byte)(((checksum & 0xF0) >> 4) + 48), (byte)((checksum & 0x0F) + 48) };
+            byte[] calculated_checksum_hex = new byte[] { (byte)(((checksum & 0xF0) >> 4) + CommandConstants.MessageAdder), (byte)((checksum & 0x0F) + CommandConstants.MessageAdder) };
             var xorResult0 = (byte)(calculated_checksum_hex[0] ^ recieved_checksum_hex[0]);
             var xorResult1 = (byte)(calculated_checksum_hex[1] ^ recieved_checksum_hex[1]);
             if(xorResult0==0 && xorResult1==0)
